@@ -1,0 +1,16 @@
+using System;
+
+namespace CALMENO
+{
+	/// <summary>
+	/// Inside namespace CC this hides System.Action, so delegates must be written System.Action.
+	/// </summary>
+	public enum Action
+	{
+		eNone,
+		eAttack,
+		eDefence,
+		eLeft,
+		eRight
+	}
+}

@@ -1,0 +1,23 @@
+namespace CALMENO
+{
+	/// <summary>
+	/// eNone is 0 here, so default(Daily) is eNone; eMax is 13.
+	/// </summary>
+	public enum Daily
+	{
+		eNone,
+		eStage,
+		eGold,
+		eScore,
+		eMaxCombo,
+		eKillMon,
+		eKillBoss,
+		eNewChar,
+		eNewItem,
+		eNewPet,
+		eUpgChar,
+		eUpgItem,
+		eUpgPet,
+		eMax
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Inside namespace CC an unqualified Position means CC.Position, not this one.
+/// </summary>
+public enum Position
+{
+	Middle,
+	Bottom,
+	Bottom02
+}
