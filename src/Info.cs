@@ -558,7 +558,7 @@ public class Info : MonoBehaviour {
 
     public static List<Stat> GetAvailableStat(Equip eEquip) {
         List<Stat> listStat = new List<Stat>();
-        for (Stat i = Stat.eBAtk; i < Stat.eMaximum; ++i) {
+        for (Stat i = Stat.eBAtk; i < Stat.eMax; ++i) {
             if (BData.dictStat[i].bType[(int)eEquip])
                 listStat.Add(i);
         }
@@ -703,26 +703,26 @@ public class Info : MonoBehaviour {
     }
     #endregion
 
-    public static int ComparePos( Position ePos, Position ePos2 ) {
+    public static int ComparePos( CALMENO.Position ePos, CALMENO.Position ePos2 ) {
         if( ePos == ePos2 ) return 0;
         
         switch(ePos) {
-        case Position.eLeft:
+        case CALMENO.Position.eLeft:
             switch(ePos2) {
-            case Position.eCenter:  return 1;
-            case Position.eRight:   return 2;
+            case CALMENO.Position.eCenter:  return 1;
+            case CALMENO.Position.eRight:   return 2;
             }
             break;
-        case Position.eCenter:
+        case CALMENO.Position.eCenter:
             switch(ePos2) {
-            case Position.eLeft:    return -1;
-            case Position.eRight:   return 1;
+            case CALMENO.Position.eLeft:    return -1;
+            case CALMENO.Position.eRight:   return 1;
             }
             break;
-        case Position.eRight:
+        case CALMENO.Position.eRight:
             switch(ePos2) {
-            case Position.eLeft:    return -2;
-            case Position.eCenter:  return -1;
+            case CALMENO.Position.eLeft:    return -2;
+            case CALMENO.Position.eCenter:  return -1;
             }
             break;
         }

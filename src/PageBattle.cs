@@ -42,6 +42,7 @@ public class PageBattle : UIMgr
     public Player player;
     public BattlePet pet;
     public MeshRenderer mrFloor;
+    public CameraShake shake;
 
     [HideInInspector]
     public ObscuredFloat[] fSpecial = new ObscuredFloat[5];
@@ -1848,7 +1849,7 @@ public class PageBattle : UIMgr
     }
     
     // 몬스터 데미지
-    void MonsterDamage (Unit tar, float fDmg, bool bCri, bool bColor = true, bool bFX = true)
+    void MonsterDamage (Unit tar, float fDmg, bool bCri = false, bool bColor = true, bool bFX = true)
 	{
 		if (fDmg == 0)
 			return;

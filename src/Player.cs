@@ -60,7 +60,7 @@ public class Player : Unit
         }
     }
 
-    public float[] fStat = new float[(int)CALMENO.Item.eMax];
+    public float[] fStat = new float[(int)CALMENO.Stat.eMax];
 
     public void SetPlayer(short _sID)
     {
@@ -77,32 +77,32 @@ public class Player : Unit
         List<float[]> listEquipStat = new List<float[]>();
 
         int nLevel = Info.GetPlayerUnit(sID).nLevel;
-        fStat[(int)CALMENO.Item.eHP] = (nLevel * ud.nGrowHP) + ud.nMaxHP + (Info.save.nStartItem[0] + 1) * 5;
+        fStat[(int)CALMENO.Stat.eMaxHP] = (nLevel * ud.nGrowHP) + ud.nMaxHP + (Info.save.nStartItem[0] + 1) * 5;
 
         if(Info.save.nStartItem[3] > 0)
         {
             Info.save.nStartItem[3]--;
-            fStat[(int)CALMENO.Item.eHP] += 30;
+            fStat[(int)CALMENO.Stat.eMaxHP] += 30;
             fTempHP = 30f;
         }
         switch(sID)
         {
             case 1:
-                fStat[(int)CALMENO.Item.eDef1] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
+                fStat[(int)CALMENO.Stat.eBDef] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
                 break;
             case 2:
-                fStat[(int)CALMENO.Item.eDef2] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
+                fStat[(int)CALMENO.Stat.eRDef] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
                 break;
             case 3:
-                fStat[(int)CALMENO.Item.eCriDmg] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
+                fStat[(int)CALMENO.Stat.eCrDmg] += (ud.fSp1 + (ud.fSp1Grow * nLevel));
                 break;
         }
 
-        fStat[(int)CALMENO.Item.eAtk] = ud.fAtk;
-        fStat[(int)CALMENO.Item.eCri] += 5;
+        fStat[(int)CALMENO.Stat.eBAtk] = ud.fAtk;
+        fStat[(int)CALMENO.Stat.eCrRate] += 5;
 
 
-        fHP = fMaxHP = fStat[(int)CALMENO.Item.eHP];
+        fHP = fMaxHP = fStat[(int)CALMENO.Stat.eMaxHP];
         
         nSkillDuration = (int)(ud.fTurn + (ud.fTurnGrow * nLevel));
         nRemain = 0;

@@ -45,9 +45,9 @@ public class PopupGameResult : UIPage
 		obj = this;
 		textScore.text = Info.nBattleScore.ToString("N0");
 
-		float fScoreFactor = (PageBattle.obj.player.fStat[(int)CALMENO.Stat.eScorePer]);
-		float fGoldFactor = PageBattle.obj.player.fStat[(int)CALMENO.Stat.eGoldPer];
-		float fUserExpFactor = PageBattle.obj.player.fStat[(int)CALMENO.Stat.eAddExp] + (Info.bDoubleExp ? 100f : 0f);
+		float fScoreFactor = (PageBattle.obj.player.fStat[(int)CALMENO.Stat.eScore]);
+		float fGoldFactor = PageBattle.obj.player.fStat[(int)CALMENO.Stat.eGold];
+		float fUserExpFactor = PageBattle.obj.player.fStat[(int)CALMENO.Stat.eExp] + (Info.bDoubleExp ? 100f : 0f);
 		float fTPExpFactor = 0f;
 
 		int nScore = (int)((int)Info.nBattleScore * (1f + (int)Info.nLevel * 0.01f + fScoreFactor * 0.01f));
@@ -96,7 +96,7 @@ public class PopupGameResult : UIPage
 
 		textCombo.text = Info.nLastStat.nMaxCombo.ToString("####0");
 		goComboSub.SetActive(Info.bNewRecordCombo);
-		textPerfect.text = Info.nLastStat.nAdj[(int)Grade.ePerfect].ToString();
+		textPerfect.text = Info.nLastStat.nAdj[(int)Adjust.ePerfect].ToString();
 		goPerfectSub.SetActive(Info.bNewRecordPerfect);
 
 		textTPExp.text = nTPExp.ToString();
@@ -258,13 +258,13 @@ public class PopupGameResult : UIPage
 					Info.AddDailyProgress(Daily.eNewItem, 1, Operation.eOverwrite);
 					Info.AddPlayerItem(data);
 
-					textChestItemClass[nChestIdx].text = data.byGrade == (byte)ItemGrade.S ? "S" :
-						data.byGrade == (byte)ItemGrade.A ? "A" :
-						data.byGrade == (byte)ItemGrade.B ? "B" : "C";
+					textChestItemClass[nChestIdx].text = data.byGrade == (byte)ItemGrade.eS ? "S" :
+						data.byGrade == (byte)ItemGrade.eA ? "A" :
+						data.byGrade == (byte)ItemGrade.eB ? "B" : "C";
 
-					imgChestItemClass[nChestIdx].color = data.byGrade == (byte)ItemGrade.S ? Color.cyan :
-						data.byGrade == (byte)ItemGrade.A ? new Color(0.12f, 1f, 0f) :
-						data.byGrade == (byte)ItemGrade.B ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
+					imgChestItemClass[nChestIdx].color = data.byGrade == (byte)ItemGrade.eS ? Color.cyan :
+						data.byGrade == (byte)ItemGrade.eA ? new Color(0.12f, 1f, 0f) :
+						data.byGrade == (byte)ItemGrade.eB ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
 
 					imgChestItemClass[nChestIdx].enabled = true;
 					imgChestItem[nChestIdx].sprite = RSMgr.GetSprite(equip.strSprite);

@@ -95,7 +95,7 @@ public class PopupItemEnchant : UIPage
 
 		textEnchantPrice.text = nEnchantCost.ToString("N0") + "G";
 
-		for (int i = 0; i < (int)ItemStat.Max; i++)
+		for (int i = 0; i < data.eStat.Length; i++)
 		{
 			goItemStat[i].SetActive(data.eStat[i] != CALMENO.Stat.eNone);
 			if (!goItemStat[i].activeInHierarchy)

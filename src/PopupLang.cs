@@ -33,7 +33,7 @@ public class PopupLang : UIPage
 	public void Refresh()
 	{
 		for(int i = 0; i < imgLang.Length; i++)
-			imgLang[i].Alpha((int)Info.save.sLang == i && Info.save.bLang ? 1f : 0f);
+			BUtil.Alpha(imgLang[i], (int)Info.save.sLang == i && Info.save.bLang ? 1f : 0f);
 
 		goButton.SetActive(Info.save.bLang);
 		textButton.text = BData.GetString("UI0005");

@@ -95,7 +95,7 @@ public class QuestElt : MonoBehaviour {
 			return Info.save.stat.nGold;
 
 		case Quest.ePerfect:
-			return Info.save.stat.nAdj[(int)Adjust.eBeautiful];
+			return Info.save.stat.nAdj[(int)Adjust.ePerfect];
 
 		case Quest.eMaxPerfect:
 			return Info.save.stat.nMaxPerfect;

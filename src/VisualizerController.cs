@@ -52,6 +52,7 @@ public class VisualizerController : MonoBehaviour {
 
   void OnReadyToPlay(){
     rhythmTool.Play();
+    low = rhythmTool.Low; mid = rhythmTool.Mid; high = rhythmTool.High;
 
 		// start with a fresh list of lines for this song.
 		lines = new List<Line>();       

@@ -18,6 +18,16 @@ namespace CALMENO
 		eUpgChar,
 		eUpgItem,
 		eUpgPet,
-		eMax
+		eMax,
+		eBattle0,
+		eBattle3,
+		eBattle5,
+		eGoldMon,
+		eScore0,
+		eScore2,
+		eTotalChar,
+		eComboBad,
+		eTotalPet,
+		eMilestone
 	}
 }

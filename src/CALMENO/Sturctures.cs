@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using _R = BResource;
+using _R = RSMgr;
 using _B = BData;
 
 namespace CALMENO

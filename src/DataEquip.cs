@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The equipment table. Type names an Equip member; an item drops at levels DropMin to DropMax - 1.
+/// BData.LoadData reads sheets[0]; the asset is Resources/DataEquip.json.
+/// </summary>
+public class DataEquip : ScriptableObject
+{
+	public List<Sheet> sheets = new List<Sheet>();
+
+	[System.Serializable]
+	public class Sheet
+	{
+		public string name;
+		public List<Param> list = new List<Param>();
+	}
+
+	[System.Serializable]
+	public class Param
+	{
+		public int Index;
+		public string Type;
+		public string Name;
+		public string Sprite;
+		public int DropMin;
+		public int DropMax;
+	}
+}

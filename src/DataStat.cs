@@ -1,0 +1,33 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The item stat table. Type names a Stat member; W, A, R and T say which equipment kinds may roll it.
+/// BData.LoadData reads sheets[0]; the asset is Resources/DataStat.json.
+/// </summary>
+public class DataStat : ScriptableObject
+{
+	public List<Sheet> sheets = new List<Sheet>();
+
+	[System.Serializable]
+	public class Sheet
+	{
+		public string name;
+		public List<Param> list = new List<Param>();
+	}
+
+	[System.Serializable]
+	public class Param
+	{
+		public string Type;
+		public bool W;
+		public bool A;
+		public bool R;
+		public bool T;
+		public bool Round;
+		public int MinFactor1;
+		public int MinFactor2;
+		public int MaxFactor1;
+		public int MaxFactor2;
+	}
+}

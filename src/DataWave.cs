@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The wave table, in the order of Dist. Object names a LineObj member; ID is a monster ID, a Special ID or a lane, by Object.
+/// BData.LoadData reads sheets[0]; the asset is Resources/DataWave.json.
+/// </summary>
+public class DataWave : ScriptableObject
+{
+	public List<Sheet> sheets = new List<Sheet>();
+
+	[System.Serializable]
+	public class Sheet
+	{
+		public string name;
+		public List<Param> list = new List<Param>();
+	}
+
+	[System.Serializable]
+	public class Param
+	{
+		public float Dist;
+		public string Object;
+		public bool Boss;
+		public int ID;
+		public bool Random;
+		public bool Infinite;
+	}
+}

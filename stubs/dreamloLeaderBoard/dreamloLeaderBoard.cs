@@ -1,0 +1,30 @@
+// Stand-in for the dreamlo web leaderboard client: AddScore keeps each name's best score (with the
+// unit it was made with) in this process instead of sending it to the web service.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class dreamloLeaderBoard : MonoBehaviour
+{
+	public static dreamloLeaderBoard obj;
+
+	public struct Score
+	{
+		public string playerName;
+		public int score;
+		public int unit;
+	}
+
+	readonly Dictionary<string, Score> scores = new Dictionary<string, Score>();
+
+	void Awake() { obj = this; }
+
+	public void AddScore(string playerName, int totalScore, int unit)
+	{
+		if (scores.TryGetValue(playerName, out Score old) && old.score >= totalScore) return;
+		scores[playerName] = new Score { playerName = playerName, score = totalScore, unit = unit };
+	}
+
+	/// <summary>The kept scores, best first.</summary>
+	public Score[] GetScores() { return scores.Values.OrderByDescending(s => s.score).ToArray(); }
+}
