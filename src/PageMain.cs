@@ -93,8 +93,9 @@ public class PageMain : UIMgr
 			SaveManager.Save();
 		}
 
-		Info.CheckNewDaily();
+		// The day's dailies scale with the level, so it is worked out first.
 		Info.CheckLevel();
+		Info.CheckNewDaily();
 		GPGSMgr.single.CheckAchievement();
 
 		rhythmTool.audioSource.volume = Info.save.bMusic ? 0.6f : 0;

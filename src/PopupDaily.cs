@@ -89,6 +89,7 @@ public class PopupDaily : UIPage {
         sv.nCash = (int)sv.nCash + ObscuredPrefs.GetInt("Daily" + nSlot.ToString() + "Reward", 0);
 
         ObscuredPrefs.SetInt("Daily" + nSlot.ToString() + "Complete", 1);
+        SaveManager.Save();
         if (PageMain.obj != null)
         {
             PageMain.obj.Refresh();

@@ -195,6 +195,7 @@ public class PopupItemEnchant : UIPage
 		data.nItemEnchant = nPreEnchant;
 		nPreEnchant = -1;
 		bFailed = false;
+		SaveManager.Save();
 		Info.PlaySound("Archive");
 
 		RefreshItem(uid);

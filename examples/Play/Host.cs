@@ -115,5 +115,10 @@ public static class Host
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (text.enabled && text.text.Trim().Length > 0)
 				output("  " + Path(text.transform) + ": " + text.text.Replace("\n", " | "));
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+			if (source.isPlaying)
+				output("  " + Path(source.transform) + " plays " + source.clip.name + " at " + source.time.ToString("0.0", CultureInfo.InvariantCulture) + "s");
+		foreach (IGrouping<string, MeshRenderer> meshes in UnityEngine.Object.FindObjectsOfType<MeshRenderer>().Where(r => r.enabled).GroupBy(r => r.gameObject.name))
+			output("  drawn: " + meshes.Key + " x" + meshes.Count());
 	}
 }

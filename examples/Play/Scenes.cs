@@ -64,6 +64,17 @@ public static partial class Scenes
 
 	static void BuildMain()
 	{
+		// The summon's "+N more" badge and each daily mission's "Done" and "Claim" sit in panels of their own.
+		Prefab.Setup<PopupPetSummon>(p => InPanel(p.textMore));
+		Prefab.Setup<PopupDaily>(p =>
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				p.textQuestComp[i].transform.SetParent(p.goQuestComplete[i].transform, false);
+				p.textQuestGet[i].transform.SetParent(p.goQuestGetReward[i].transform, false);
+			}
+		});
+
 		Make<PageMain>(setup: page =>
 		{
 			page.rhythmTool = page.gameObject.AddComponent<RhythmTool>();

@@ -15,7 +15,9 @@ public class Analysis
 	float[] onsets;
 
 	/// <summary>
-	/// Magnitude is the RMS of the band's samples over a frame. An onset is a frame whose magnitude
+	/// Magnitude is the band's energy over a frame, the sum of its squared samples (what the power of
+	/// the frame's spectrum sums to), so that it is on a spectrum's scale: a full-scale click gives
+	/// tens, as the demo scripts' thresholds expect. An onset is a frame whose magnitude
 	/// rises above the previous frame's by more than the threshold; its strength is that rise.
 	/// </summary>
 	internal Analysis(string name, float[] magnitude, float threshold)
@@ -169,7 +171,7 @@ public class RhythmTool : MonoBehaviour
 				sums[2] += mid * mid;
 				sums[3] += high * high;
 			}
-			for (int b = 0; b < 4; b++) mags[b][f] = count > 0 ? Mathf.Sqrt(sums[b] / count) : 0f;
+			for (int b = 0; b < 4; b++) mags[b][f] = sums[b];
 		}
 		return new[]
 		{

@@ -284,6 +284,8 @@ namespace UnityEngine
 		internal bool done;
 		float waitUntil = -1f;
 		object waitFor;
+		/// <summary>The frame it last ran in: a coroutine goes on at most once a frame, and not in the frame it started.</summary>
+		internal int frame = -1;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -305,6 +307,7 @@ namespace UnityEngine
 
 		internal void Step()
 		{
+			frame = Engine.frameCount;
 			waitUntil = -1f;
 			waitFor = null;
 			while (!done && stack.Count > 0)
@@ -355,16 +358,30 @@ namespace UnityEngine
 
 		public static int frameCount { get; private set; }
 
+		/// <summary>The object and everything under it, parents first (a list made at once).</summary>
 		internal static IEnumerable<GameObject> Tree(GameObject go)
 		{
-			yield return go;
-			foreach (Transform child in go.transform.children.ToArray())
-				foreach (GameObject g in Tree(child.gameObject)) yield return g;
+			List<GameObject> list = new List<GameObject>();
+			AddTree(go, list, false);
+			return list;
 		}
 
-		internal static List<GameObject> AllGameObjects()
+		/// <summary>Adds go and its tree; activeOnly leaves out what is not active in the hierarchy (an inactive object's whole tree).</summary>
+		static void AddTree(GameObject go, List<GameObject> list, bool activeOnly)
 		{
-			return roots.Where(r => !r.isAsset && !r.destroyed).ToArray().SelectMany(Tree).Where(g => !g.destroyed).ToList();
+			if (activeOnly && (!go.activeSelfValue || go.destroyed)) return;
+			list.Add(go);
+			foreach (Transform child in go.transform.children)
+				AddTree(child.gameObject, list, activeOnly);
+		}
+
+		internal static List<GameObject> AllGameObjects(bool activeOnly = false)
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject r in roots.ToArray())
+				if (!r.isAsset && !r.destroyed) AddTree(r, list, activeOnly);
+			list.RemoveAll(g => g.destroyed);
+			return list;
 		}
 
 		internal static MethodInfo Method(Type type, string name)
@@ -439,7 +456,7 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Live()
 		{
-			return AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().ToList();
+			return AllGameObjects(true).SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>().ToList();
 		}
 
 		public static void RunFrame()
@@ -459,7 +476,7 @@ namespace UnityEngine
 			foreach (GameObject g in AllGameObjects())
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
 					foreach (Coroutine co in mb.coroutines.ToArray())
-						if (!co.done && !mb.destroyed && g.activeInHierarchy && !co.Waiting) co.Step();
+						if (!co.done && !mb.destroyed && g.activeInHierarchy && co.frame != frameCount && !co.Waiting) co.Step();
 			EndOfFrame();
 			Input.EndFrame();
 		}
@@ -480,7 +497,12 @@ namespace UnityEngine
 		/// <summary>Forgets every object and setting of a run, so that a test starts as a new process would.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject g in roots.ToArray()) g.destroyed = true;
+			// Every object of the run, components too, so that a static holding one (a manager's single) reads null.
+			foreach (GameObject g in roots.ToArray().SelectMany(Tree).ToArray())
+			{
+				g.destroyed = true;
+				foreach (Component c in g.components) c.destroyed = true;
+			}
 			roots.Clear();
 			destroyQueue.Clear();
 			frameCount = 0;
@@ -489,6 +511,8 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Reset();
 			Resources.Reset();
 			PlayerPrefs.Reset();
+			Application.Reset();
+			Social.Reset();
 		}
 
 		/// <summary>

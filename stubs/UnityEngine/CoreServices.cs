@@ -90,6 +90,7 @@ namespace UnityEngine
 		public static bool quitRequested { get; private set; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
+		internal static void Reset() { quitRequested = false; }
 	}
 
 	public static class Screen
@@ -386,14 +387,21 @@ namespace UnityEngine
 			return t;
 		}
 
-		/// <summary>A prefab asset: an object outside the scene holding the component, filled.</summary>
+		/// <summary>A prefab asset: an object outside the scene holding the component, filled, then set up as the host decided.</summary>
 		public static GameObject Blank(Type type)
 		{
 			GameObject go = new GameObject(type.Name);
 			go.isAsset = true;
-			Fill(go.AddComponent(type), 0);
+			Component c = go.AddComponent(type);
+			Fill(c, 0);
+			if (setups.TryGetValue(type, out Action<Component> setup)) setup(c);
 			return go;
 		}
+
+		static readonly Dictionary<Type, Action<Component>> setups = new Dictionary<Type, Action<Component>>();
+
+		/// <summary>What the host decides for a prefab that the filling cannot know (such as a text sitting in a panel of its own); run on each blank prefab of T after it is filled.</summary>
+		public static void Setup<T>(Action<T> setup) where T : Component { setups[typeof(T)] = c => setup((T)c); }
 
 		/// <summary>A filled scene object; it wakes when the scene build ends (see Engine.Build).</summary>
 		public static T Add<T>(string name = null, Transform parent = null) where T : Component

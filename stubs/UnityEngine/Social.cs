@@ -93,5 +93,17 @@ namespace UnityEngine
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
 		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+
+		/// <summary>A new process: nobody signed in, nothing reported.</summary>
+		internal static void Reset()
+		{
+			if (active is Local local)
+			{
+				local.SignOut();
+				local.achievements.Clear();
+				local.scores.Clear();
+			}
+			active = null;
+		}
 	}
 }

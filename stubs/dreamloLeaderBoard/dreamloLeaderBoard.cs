@@ -1,5 +1,6 @@
 // Stand-in for the dreamlo web leaderboard client: AddScore keeps each name's best score (with the
-// unit it was made with) in this process instead of sending it to the web service.
+// unit it was made with) in this process instead of sending it to the web service. Like the web
+// service, it outlives a scene change: the one made at boot is kept, and later ones step aside.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -17,7 +18,16 @@ public class dreamloLeaderBoard : MonoBehaviour
 
 	readonly Dictionary<string, Score> scores = new Dictionary<string, Score>();
 
-	void Awake() { obj = this; }
+	void Awake()
+	{
+		if (obj != null)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		obj = this;
+		DontDestroyOnLoad(gameObject);
+	}
 
 	public void AddScore(string playerName, int totalScore, int unit)
 	{
