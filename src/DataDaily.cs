@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The daily mission table, keyed by a Daily value. Type names the Daily member whose progress it counts.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataDaily.json.
 /// </summary>
-public class DataDaily : ScriptableObject
+public class DataDaily : DataTable<DataDaily.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The equipment table. Type names an Equip member; an item drops at levels DropMin to DropMax - 1.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataEquip.json.
 /// </summary>
-public class DataEquip : ScriptableObject
+public class DataEquip : DataTable<DataEquip.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The monster table: one row a monster, keyed by Index (a wave's ID plus difficulty * 100).
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataMonster.json.
 /// </summary>
-public class DataMonster : ScriptableObject
+public class DataMonster : DataTable<DataMonster.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

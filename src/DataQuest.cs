@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The quest table. Type names a Quest member; rows of one type are its steps in order.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataQuest.json.
 /// </summary>
-public class DataQuest : ScriptableObject
+public class DataQuest : DataTable<DataQuest.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The stage table, keyed by difficulty * 100 + stage number. Music indexes the battle's songs.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataStage.json.
 /// </summary>
-public class DataStage : ScriptableObject
+public class DataStage : DataTable<DataStage.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The item stat table. Type names a Stat member; W, A, R and T say which equipment kinds may roll it.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataStat.json.
 /// </summary>
-public class DataStat : ScriptableObject
+public class DataStat : DataTable<DataStat.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

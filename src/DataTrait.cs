@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The trait table. Type, preLearn name Trait members and StatType a Stat member (eNone for none).
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataTrait.json.
 /// </summary>
-public class DataTrait : ScriptableObject
+public class DataTrait : DataTable<DataTrait.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The character table. LockType names a Lock member with its values Lock1 and Lock2.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataUnit.json.
 /// </summary>
-public class DataUnit : ScriptableObject
+public class DataUnit : DataTable<DataUnit.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

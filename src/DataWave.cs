@@ -1,21 +1,9 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /// <summary>
 /// The wave table, in the order of Dist. Object names a LineObj member; ID is a monster ID, a Special ID or a lane, by Object.
 /// BData.LoadData reads sheets[0]; the asset is Resources/DataWave.json.
 /// </summary>
-public class DataWave : ScriptableObject
+public class DataWave : DataTable<DataWave.Param>
 {
-	public List<Sheet> sheets = new List<Sheet>();
-
-	[System.Serializable]
-	public class Sheet
-	{
-		public string name;
-		public List<Param> list = new List<Param>();
-	}
-
 	[System.Serializable]
 	public class Param
 	{

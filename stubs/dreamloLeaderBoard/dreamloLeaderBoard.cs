@@ -1,6 +1,7 @@
 // Stand-in for the dreamlo web leaderboard client: AddScore keeps each name's best score (with the
-// unit it was made with) in this process instead of sending it to the web service. Like the web
-// service, it outlives a scene change: the one made at boot is kept, and later ones step aside.
+// unit it was made with) in this process instead of sending it to the web service, and logs what it
+// was sent. Like the web service, it outlives a scene change: the one made at boot is kept, and
+// later ones step aside.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -31,8 +32,10 @@ public class dreamloLeaderBoard : MonoBehaviour
 
 	public void AddScore(string playerName, int totalScore, int unit)
 	{
-		if (scores.TryGetValue(playerName, out Score old) && old.score >= totalScore) return;
-		scores[playerName] = new Score { playerName = playerName, score = totalScore, unit = unit };
+		bool best = !scores.TryGetValue(playerName, out Score old) || totalScore > old.score;
+		Debug.Log("[dreamlo] " + playerName + " " + totalScore + (best ? ": best score kept" : ": below the best " + old.score));
+		if (best)
+			scores[playerName] = new Score { playerName = playerName, score = totalScore, unit = unit };
 	}
 
 	/// <summary>The kept scores, best first.</summary>
