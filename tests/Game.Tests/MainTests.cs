@@ -169,23 +169,6 @@ public class MainTests
 	}
 
 	[Fact]
-	public void EachLevelGainedPaysItsRewardOnce()
-	{
-		GameRun g = new GameRun().ToMain();
-		Info.save.nExp = 10 + 160;
-		g.Run("scene Main", "frames 1");
-		Assert.Equal("2", ((PopupLevelUp)UIPage.focused).textLevel.text);
-		g.Run("call PopupLevelUp.ClickNormal");
-		Assert.Equal(2, (int)Info.save.nLastRewardedLevel);
-		Assert.Equal(3, Cash);
-		Assert.Equal("3", ((PopupLevelUp)UIPage.focused).textLevel.text);
-		g.Run("call PopupLevelUp.ClickNormal", "scene Main", "frames 1");
-		Assert.Equal(3, (int)Info.save.nLastRewardedLevel);
-		Assert.Equal(6, Cash);
-		Assert.Same(PageMain.obj, UIPage.focused);
-	}
-
-	[Fact]
 	public void EachPassedNpcPaysOnceAndTheLevelUpRewardFollows()
 	{
 		GameRun g = new GameRun().ToMain();

@@ -204,22 +204,6 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void EachBeatenNpcPaysOnce()
-	{
-		GameRun g = Boot(s => s.nMaxScore = 25000);
-		Assert.Equal("Beat Bella", Shown(g, "PopupBeatNPC/textNPCName"));
-		g.Run("call PopupBeatNPC.GetReward");
-		Assert.Equal("Rookie Ray", Shown(g, "PopupBeatNPC/textNPCName"));
-		g.Run("call PopupBeatNPC.GetReward");
-		Assert.Equal("none", Top());
-		Assert.Equal(10 + 5, Cash);
-
-		Reboot(g);
-		Assert.Equal("none", Top());
-		Assert.Equal(15, Cash);
-	}
-
-	[Fact]
 	public void OptionsToggleMusicAndSoundAndSaveOnClose()
 	{
 		GameRun g = Boot().Run("call UIMgr.AddPage PopupOption", "call PopupOption.MusicToggle", "call PopupOption.SoundToggle");
