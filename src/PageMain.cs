@@ -128,7 +128,7 @@ public class PageMain : UIMgr
 	{
 		textGold.text = nGold.ToString("N0");
 		textCash.text = nCash.ToString("N0");
-		textLevel.text = "Lv." + Info.CheckLevel().ToString();
+		textLevel.text = "Lv." + Info.nLevel.ToString();
 	}
 
 	public void PlaySound(string strName)

@@ -471,9 +471,7 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour mb in Live())
 				if (mb.started && !mb.destroyed && mb.enabled && mb.go.activeInHierarchy) Invoke(mb, "Update", null);
-			foreach (MonoBehaviour mb in Live())
-				if (mb.started && !mb.destroyed && mb.enabled && mb.go.activeInHierarchy) Invoke(mb, "LateUpdate", null);
-			foreach (GameObject g in AllGameObjects())
+			foreach (GameObject g in AllGameObjects(true))
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
 					foreach (Coroutine co in mb.coroutines.ToArray())
 						if (!co.done && !mb.destroyed && g.activeInHierarchy && co.frame != frameCount && !co.Waiting) co.Step();

@@ -403,16 +403,6 @@ namespace UnityEngine
 		/// <summary>What the host decides for a prefab that the filling cannot know (such as a text sitting in a panel of its own); run on each blank prefab of T after it is filled.</summary>
 		public static void Setup<T>(Action<T> setup) where T : Component { setups[typeof(T)] = c => setup((T)c); }
 
-		/// <summary>A filled scene object; it wakes when the scene build ends (see Engine.Build).</summary>
-		public static T Add<T>(string name = null, Transform parent = null) where T : Component
-		{
-			GameObject go = new GameObject(name ?? typeof(T).Name);
-			if (parent != null) go.transform.SetParent(parent, false);
-			T c = go.AddComponent<T>();
-			Fill(c, 0);
-			return c;
-		}
-
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
