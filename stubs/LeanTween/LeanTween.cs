@@ -120,18 +120,15 @@ public class LTDescr
 	internal static float Ease(LeanTweenType type, float t)
 	{
 		if (type == LeanTweenType.punch) return Mathf.Sin(t * Mathf.PI * 3f) * (1f - t);
-		string n = type.ToString();
-		if (n.StartsWith("easeInOut"))
+		if (type < LeanTweenType.easeInQuad) return t;
+		// The curves come in threes, easeIn, easeOut and easeInOut of one family.
+		LeanTweenType f = type - (type - LeanTweenType.easeInQuad) % 3;
+		switch (type - f)
 		{
-			LeanTweenType f = (LeanTweenType)Enum.Parse(typeof(LeanTweenType), "easeIn" + n.Substring(9));
-			return t < 0.5f ? In(f, t * 2f) / 2f : 1f - In(f, 2f - t * 2f) / 2f;
+			case 1: return 1f - In(f, 1f - t);
+			case 2: return t < 0.5f ? In(f, t * 2f) / 2f : 1f - In(f, 2f - t * 2f) / 2f;
+			default: return In(f, t);
 		}
-		if (n.StartsWith("easeOut"))
-		{
-			LeanTweenType f = (LeanTweenType)Enum.Parse(typeof(LeanTweenType), "easeIn" + n.Substring(7));
-			return 1f - In(f, 1f - t);
-		}
-		return In(type, t);
 	}
 }
 

@@ -100,10 +100,9 @@ namespace UnityEngine
 			{
 				if (destroyed || isAsset || !activeSelfValue) return false;
 				Transform p = transform.parent;
-				return p == null ? !RootIsAsset() : p.gameObject.activeInHierarchy;
+				return p == null || p.gameObject.activeInHierarchy;
 			}
 		}
-		bool RootIsAsset() { return isAsset; }
 
 		public void SetActive(bool value)
 		{

@@ -106,20 +106,16 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> values;
-		static string loadedFrom;
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
+		/// <summary>Read from the file once a run (Engine.Reset forgets them).</summary>
 		static Dictionary<string, string> Values
 		{
 			get
 			{
-				string path = FilePath;
-				if (values == null || loadedFrom != path)
-				{
-					values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
-					loadedFrom = path;
-				}
+				if (values == null)
+					values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
 				return values;
 			}
 		}
@@ -137,7 +133,7 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
-		internal static void Reset() { values = null; loadedFrom = null; }
+		internal static void Reset() { values = null; }
 	}
 
 	public class ScriptableObject : Object
