@@ -18,6 +18,10 @@ public static partial class Scenes
 		SceneManager.Register("Visualizer", BuildVisualizer);
 	}
 
+	/// <summary>The main screen's and the battle's songs, made once, as the boot scene preloads them.</summary>
+	static readonly AudioClip acMain = Song("Main", 30f);
+	static readonly AudioClip[] acMusic = { Song("Battle1", 90f), Song("Battle2", 90f), Song("Battle3", 90f) };
+
 	/// <summary>A blank song: a click on every beat at the tempo given.</summary>
 	public static AudioClip Song(string name, float seconds, float bpm = 120f)
 	{
@@ -58,7 +62,7 @@ public static partial class Scenes
 		Make<PageStart>(setup: page =>
 		{
 			page.rt = page.gameObject.AddComponent<RhythmTool>();
-			page.listAC = new[] { Song("Song1", 2f), Song("Song2", 2f), Song("Song3", 2f) };
+			page.listAC = new[] { acMain, acMusic[0], acMusic[1], acMusic[2] };
 		});
 	}
 
@@ -78,7 +82,7 @@ public static partial class Scenes
 		Make<PageMain>(setup: page =>
 		{
 			page.rhythmTool = page.gameObject.AddComponent<RhythmTool>();
-			page.acMain = Song("Main", 30f);
+			page.acMain = acMain;
 			page.listQuest = new QuestElt[(int)Quest.eMax];
 			for (int i = 0; i < page.listQuest.Length; i++)
 				page.listQuest[i] = Make<QuestElt>("Quest" + i, page.transform, q => q.eType = (Quest)i);

@@ -21,7 +21,7 @@ public static partial class Scenes
 		Make<PageBattle>(setup: page =>
 		{
 			page.rhythmTool = page.gameObject.AddComponent<RhythmTool>();
-			page.acMusic = new[] { Song("Battle1", 90f), Song("Battle2", 90f), Song("Battle3", 90f) };
+			page.acMusic = acMusic;
 			page.prefabNote = Prefab.Blank(typeof(NoteElt));
 			page.listNote = new List<NoteElt>();
 			page.goAdj = new GameObject[5];

@@ -1,5 +1,6 @@
 // Stand-in for the RhythmTool package (RhythmTool, Analysis): a song is readied with NewSong,
-// PreLoad or Repeat and OnReadyToPlay is sent to the tool's object on a later frame; Play plays it
+// PreLoad or Repeat and OnReadyToPlay is sent to the tool's object on a later frame, or before
+// NewSong or Repeat returns for a clip that PreLoad (on any tool) has analysed; Play plays it
 // through the AudioSource on the same object, and OnEndOfSong is sent when it ends. The beat clock
 // runs at a set tempo (bpm) on the source's playing time, so it goes faster with the pitch. The
 // analyses take per-frame magnitudes and onsets from the clip's samples; beat tracking is not rebuilt.
@@ -55,6 +56,7 @@ public class RhythmTool : MonoBehaviour
 	AudioClip song;
 	Analysis[] analyses;
 	readonly Dictionary<AudioClip, Analysis[]> cache = new Dictionary<AudioClip, Analysis[]>();
+	static readonly HashSet<AudioClip> preloaded = new HashSet<AudioClip>();
 	int readyAfterFrame = -1;
 	bool songPlaying;
 
@@ -74,8 +76,20 @@ public class RhythmTool : MonoBehaviour
 
 	void Awake() { source = audioSource; }
 
-	/// <summary>Readies the clip (analysing it) and stops what was playing; OnReadyToPlay follows on a later frame.</summary>
-	public void NewSong(AudioClip clip)
+	/// <summary>Readies the clip; OnReadyToPlay follows at once for a clip that PreLoad has analysed.</summary>
+	public void NewSong(AudioClip clip) { Ready(clip, preloaded.Contains(clip)); }
+
+	/// <summary>Readies the clip; OnReadyToPlay follows on a later frame, and the clip is ready at once after, on any tool.</summary>
+	public void PreLoad(AudioClip clip)
+	{
+		Ready(clip, false);
+		preloaded.Add(clip);
+	}
+
+	public void Repeat(AudioClip clip) { NewSong(clip); }
+
+	/// <summary>Readies the clip (analysing it) and stops what was playing; OnReadyToPlay follows now or on a later frame.</summary>
+	void Ready(AudioClip clip, bool now)
 	{
 		if (clip == null)
 		{
@@ -86,12 +100,9 @@ public class RhythmTool : MonoBehaviour
 		songPlaying = false;
 		song = clip;
 		if (!cache.TryGetValue(clip, out analyses)) cache[clip] = analyses = Analyse(clip);
-		readyAfterFrame = Time.frameCount;
+		readyAfterFrame = now ? -1 : Time.frameCount;
+		if (now) gameObject.SendMessage("OnReadyToPlay", SendMessageOptions.DontRequireReceiver);
 	}
-
-	public void PreLoad(AudioClip clip) { NewSong(clip); }
-
-	public void Repeat(AudioClip clip) { NewSong(clip); }
 
 	/// <summary>Plays the readied song from its start.</summary>
 	public void Play()

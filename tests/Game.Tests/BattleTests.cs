@@ -127,7 +127,8 @@ public class BattleTests
 		Assert.Equal(30, Page.nGold);
 		KillBoss(12);
 		Assert.Equal("S03", Page.textStageNow.text);
-		// The stage shows a beat a step; at its fade-out its song (the second) starts at its tempo.
+		// After the tutorial's countdown the stage shows a beat a step; at its fade-out its song (the second) starts at its tempo.
+		Until(run, () => UIMgr.listPage.Count == 0);
 		run.Run("frames 240");
 		Assert.Equal("Battle2", Page.rhythmTool.audioSource.clip.name);
 		Assert.True(Page.rhythmTool.audioSource.isPlaying);
