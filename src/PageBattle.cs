@@ -270,9 +270,9 @@ public class PageBattle : UIMgr
         imgOutline[0].color = imgOutline[1].color = imgOutline[2].color = imgOutline[3].color = new Color(0, 1f, 1f, 0.7f);
 
         float fBadPenalty = BData.GetTrait(CALMENO.Trait.eBadPenalty).fGrow * Info.GetTrait(CALMENO.Trait.eBadPenalty) * 0.01f;
-        fAdjDmg = Info.fAdjDmg;
+        Info.fAdjDmg.CopyTo(fAdjDmg, 0);
         fAdjDmg[1] += fBadPenalty;
-        fAdjScore = Info.fAdjScore;
+        Info.fAdjScore.CopyTo(fAdjScore, 0);
         fAdjScore[1] += fBadPenalty;
 
         imgRangersChar.rectTransform.anchoredPosition = new Vector2(Screen.width + 480, 0);

@@ -175,6 +175,34 @@ public class BattleTests
 		Assert.IsType<PopupGameResult>(UIPage.focused);
 	}
 
+	[Fact]
+	public void TheSongHoldsUnderTheTutorialAndEachBattleHasTheSameBadPenalty()
+	{
+		GameRun run = new GameRun().ToMain();
+		Info.AddTrait(Trait.eRAtk, false);
+		Info.AddTrait(Trait.eBadPenalty, false);
+		string[] bad = new string[2];
+		for (int i = 0; i < 2; i++)
+		{
+			// The song holds at its start while the tutorial's pages are open, and plays after the last.
+			run.Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 600");
+			Assert.Equal(0f, Page.rhythmTool.audioSource.time);
+			run.Run("call PopupTutorial.Next", "call PopupTutorial.Next", "call PopupTutorial.Next");
+			Until(run, () => Page.rhythmTool.audioSource.isPlaying, 220);
+			// Bad taps: the score of the first, and the damage of the first that hits a monster.
+			TapAt(run, 1, 465f);
+			int score = Page.nScore;
+			while (Page.Target == null)
+				TapAt(run, 1, 465f);
+			float hp = Page.Target.fHP;
+			TapAt(run, 1, 465f);
+			bad[i] = score + " " + (hp - Page.Target.fHP);
+			Quit(run);
+			run.Run("call PopupGameResult.ClickOK", "frames 70");
+		}
+		Assert.Equal(bad[0], bad[1]);
+	}
+
 	[Theory]
 	[InlineData("item")]
 	[InlineData("cash")]
