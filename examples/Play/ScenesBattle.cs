@@ -47,6 +47,7 @@ public static partial class Scenes
 				page.listMonster[i] = Make<Monster>("Monster" + i, page.transform, m =>
 				{
 					m.rt = (RectTransform)m.transform;
+					m.ePos = (CALMENO.Position)i;
 					// A gauge for each of a monster's four skills.
 					m.listGuage = new SkillGauge[4];
 					for (int j = 0; j < m.listGuage.Length; j++)
