@@ -2,6 +2,7 @@ using System;
 using CALMENO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// The game's scenes as the host builds them: each object holds the component of its scene, its
@@ -16,6 +17,7 @@ public static partial class Scenes
 		SceneManager.Register("Main", BuildMain);
 		SceneManager.Register("Battle", BuildBattle);
 		SceneManager.Register("Visualizer", BuildVisualizer);
+		SceneManager.Register("Effects", BuildEffects);
 	}
 
 	/// <summary>The main screen's and the battle's songs, made once, as the boot scene preloads them.</summary>
@@ -59,6 +61,17 @@ public static partial class Scenes
 		Make<GPGSMgr>();
 		Make<Purchaser>();
 		Make<dreamloLeaderBoard>();
+		// Popups of more than one scene: the language popup's OK button shows once a language is
+		// chosen; each tutorial page holds two of its texts (the boss's page, taking items in their
+		// lane, the items' texts too), and its button hides for the resume countdown.
+		Prefab.Setup<PopupLang>(p => In(p.goButton, p.textButton));
+		Prefab.Setup<PopupTutorial>(p =>
+		{
+			for (int i = 0; i < p.textDesc.Length; i++)
+				In(p.goPage[i / 2], p.textDesc[i]);
+			In(p.goPage[3], p.textItemDesc);
+			In(p.goBtn, p.textButton);
+		});
 		Make<PageStart>(setup: page =>
 		{
 			page.rt = page.gameObject.AddComponent<RhythmTool>();
@@ -68,8 +81,10 @@ public static partial class Scenes
 
 	static void BuildMain()
 	{
-		// The summon's "+N more" badge and each daily mission's "Done" and "Claim" sit in panels of their own.
+		// The summon's "+N more" badge and each daily mission's "Done" and "Claim" sit in panels of
+		// their own; the enchant's repair texts show when it fails.
 		Prefab.Setup<PopupPetSummon>(p => InPanel(p.textMore));
+		Prefab.Setup<PopupItemEnchant>(p => In(p.goFail, p.textItemFailed, p.textRepairPrice, p.textBtnAds, p.textBtnCash, p.textBtnCancel));
 		Prefab.Setup<PopupDaily>(p =>
 		{
 			for (int i = 0; i < 3; i++)
@@ -79,19 +94,38 @@ public static partial class Scenes
 			}
 		});
 
-		Make<PageMain>(setup: page =>
+		// A quest's "Claim" and "Done", a trait's count and the item detail sit in the panels that the
+		// game shows and hides.
+		PageMain main = Make<PageMain>(setup: page =>
 		{
 			page.rhythmTool = page.gameObject.AddComponent<RhythmTool>();
 			page.acMain = acMain;
 			page.listQuest = new QuestElt[(int)Quest.eMax];
 			for (int i = 0; i < page.listQuest.Length; i++)
-				page.listQuest[i] = Make<QuestElt>("Quest" + i, page.transform, q => q.eType = (Quest)i);
+			{
+				QuestElt quest = page.listQuest[i] = Make<QuestElt>("Quest" + i, page.transform, q => q.eType = (Quest)i);
+				In(quest.goGet, quest.textGet);
+				In(quest.goComplete, quest.textComplete);
+			}
 			page.listTrait = new TraitElt[(int)Trait.eMax];
 			for (int i = 0; i < page.listTrait.Length; i++)
-				page.listTrait[i] = Make<TraitElt>("Trait" + i, page.transform, t => t.eID = (Trait)i);
+			{
+				TraitElt trait = page.listTrait[i] = Make<TraitElt>("Trait" + i, page.transform, t => t.eID = (Trait)i);
+				In(trait.goNum, trait.textNum);
+			}
 			page.listItem = new ShopItemElt[20];
 			for (int i = 0; i < page.listItem.Length; i++)
 				page.listItem[i] = Make<ShopItemElt>("Item" + i, page.transform);
+			// A row of the web leaderboard.
+			Make<RankElt>("Rank", page.transform);
 		});
+		In(main.goDetail, main.textDetailName, main.textDetailLevel, main.textDetailGrade, main.textDetailMain, main.textDetailStat, main.textDetailNum, main.textDetailPrice);
+	}
+
+	/// <summary>Puts a prefab's texts in the panel that the game shows and hides.</summary>
+	static void In(GameObject panel, params Text[] texts)
+	{
+		foreach (Text text in texts)
+			text.transform.SetParent(panel.transform, false);
 	}
 }

@@ -15,8 +15,12 @@ public static partial class Scenes
 		// Texts whose panel the popups hide or show by text.transform.parent.
 		Prefab.Setup<PopupPause>(p => { InPanel(p.textResume); InPanel(p.textQuit); });
 		Prefab.Setup<PopupGameResult>(p => { InPanel(p.textGoldSub); InPanel(p.textExpSub); InPanel(p.textTPExpSub); });
-		// The revive choices show when the popup's opening animation ends.
-		Prefab.Setup<PopupRevive>(p => p.gameObject.AddComponent<AnimationEnd>().Set(1f, "ShowRevive"));
+		// The revive choices, with their texts, show when the popup's opening animation ends.
+		Prefab.Setup<PopupRevive>(p =>
+		{
+			p.gameObject.AddComponent<AnimationEnd>().Set(1f, "ShowRevive");
+			In(p.goRevive, p.textRevive, p.textReviveItem, p.textSpecial, p.textCash);
+		});
 
 		Make<PageBattle>(setup: page =>
 		{

@@ -1,7 +1,7 @@
 // Stand-in for the engine's sign-in service (UnityEngine.Social, UnityEngine.SocialPlatforms): a
 // local platform that signs in a local user named "Player", keeps the achievements and scores
 // reported while signed in (reports before sign-in fail their callback), prints its screens as a
-// log line, and signs out.
+// log line, and signs out with a log line.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,7 +74,7 @@ namespace UnityEngine.SocialPlatforms
 			Debug.Log("[Leaderboards] " + (user.authenticated ? string.Join(", ", scores.Select(s => s.Key + " " + user.userName + " " + s.Value)) : "not signed in"));
 		}
 
-		public void SignOut() { user.authenticated = false; }
+		public void SignOut() { user.authenticated = false; Debug.Log("[Sign-in] " + user.userName + " signed out"); }
 	}
 }
 

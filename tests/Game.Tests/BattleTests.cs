@@ -154,9 +154,13 @@ public class BattleTests
 		GameRun run = new GameRun().ToMain().Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 70");
 		Assert.Contains("popups: PopupTutorial", run.Screen());
 		run.Run("call PopupTutorial.Next", "call PopupTutorial.Next");
-		Assert.Contains("PopupTutorial/textButton: OK", run.Screen());
+		string screen = run.Screen();
+		Assert.Contains("PopupTutorial/goBtn/textButton: OK", screen);
+		Assert.Contains("PopupTutorial/goPage2/textDesc5: Do not attack on counter notes.", screen);
+		Assert.DoesNotContain("goPage0/", screen);
 		run.Run("call PopupTutorial.Next", "frames 200");
-		Assert.Contains("PopupTutorial/textCount: 0", run.Screen());
+		Assert.Contains("PopupTutorial/textCount: 0", screen = run.Screen());
+		Assert.DoesNotContain("PopupTutorial/go", screen);
 		run.Run("frames 15");
 		AudioSource music = Page.rhythmTool.audioSource;
 		Assert.Empty(UIMgr.listPage);
@@ -220,7 +224,9 @@ public class BattleTests
 		if (way == "none")
 		{
 			// The choices show after a second, then six to choose.
+			Assert.DoesNotContain("goRevive/", run.Screen());
 			run.Run("frames 400");
+			Assert.Contains("PopupRevive/goRevive/textRevive: Revive", run.Screen());
 			Assert.IsType<PopupRevive>(UIPage.focused);
 			run.Run("frames 30");
 			Assert.IsType<PopupGameResult>(UIPage.focused);

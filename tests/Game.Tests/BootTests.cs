@@ -37,9 +37,9 @@ public class BootTests
 	{
 		GameRun g = new GameRun().Run("frames 240");
 		PopupLang popup = (PopupLang)UIPage.focused;
-		Assert.False(popup.goButton.activeSelf);
+		Assert.DoesNotContain("textButton", g.Screen());
 		g.Run("call PopupLang.SelectLang 2");
-		Assert.True(popup.goButton.activeSelf);
+		Assert.Contains("PopupLang/goButton/textButton: OK", g.Screen());
 		Assert.Equal(new[] { 0f, 0f, 1f }, new[] { popup.imgLang[0].color.a, popup.imgLang[1].color.a, popup.imgLang[2].color.a });
 		g.Run("call PopupLang.Confirm", "tap", "frames 2");
 		Assert.Contains("textTraitName: 基本攻撃", g.Screen());

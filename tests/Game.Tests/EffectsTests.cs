@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rhythm visualizer scene, played through the host, and the text, light and particle effects.</summary>
+/// <summary>The rhythm visualizer scene and the Effects scene (text, light and particle effects), played through the host.</summary>
 public class EffectsTests
 {
 	static GameObject[] Lines()
@@ -45,31 +45,27 @@ public class EffectsTests
 
 		Assert.True(Social.localUser.authenticated);
 		Assert.False(Host.Execute("key Escape"));
-		Assert.False(Social.localUser.authenticated);
+		Assert.Contains("[Sign-in] Player signed out", g.log);
 	}
 
 	[Fact]
 	public void OutlineAndSoftShadowComputeTheirVerticesAroundTheText()
 	{
-		new GameRun();
-		Text text = Scenes.Make<Text>("Title");
-		ToJOutline outline = text.gameObject.AddComponent<ToJOutline>();
-		outline.effectDistance = new Vector2(2f, 3f);
-		outline.enabled = false;
-		text.text = "AB";
-		List<UIVertex> plain = text.vertices.ToList();
-		Assert.Equal(12, plain.Count);
-		outline.enabled = true;
+		GameRun g = new GameRun().Run("scene Effects");
+		Assert.Contains("  Title: Beat (mesh: 336 vertices)", g.Screen().Split('\n'));
+		Text text = Object.FindObjectOfType<ToJOutline>().GetComponent<Text>();
+		ToJOutline outline = text.GetComponent<ToJOutline>();
+		SoftShadow soft = text.GetComponent<SoftShadow>();
+		outline.enabled = soft.enabled = false;
 		text.SetVerticesDirty();
+		List<UIVertex> plain = text.vertices.ToList();
+		Assert.Equal(24, plain.Count);
 
 		// Four copies moved diagonally in the outline colour, then the text itself on top.
+		outline.enabled = true;
+		text.SetVerticesDirty();
 		Vector2[] outlineOffsets = { new Vector2(2, 3), new Vector2(2, -3), new Vector2(-2, 3), new Vector2(-2, -3), Vector2.zero };
 		AssertLayers(text.vertices, plain, outlineOffsets, new Color32(0, 0, 0, 128));
-
-		Text shadowed = Scenes.Make<Text>("Subtitle");
-		SoftShadow soft = shadowed.gameObject.AddComponent<SoftShadow>();
-		soft.blurSpread = 2f;
-		shadowed.text = "A B";
 
 		// Nine shadows at a quarter of the alpha, spread round the shadow's place by blurSpread, then the text.
 		List<Vector2> softOffsets = new List<Vector2> { new Vector2(1, -1) };
@@ -78,12 +74,10 @@ public class EffectsTests
 				if (x != 0 || y != 0)
 					softOffsets.Add(new Vector2(1 + 2 * x, -1 + 2 * y));
 		softOffsets.Add(Vector2.zero);
-		soft.enabled = false;
-		shadowed.SetVerticesDirty();
-		List<UIVertex> plainShadowed = shadowed.vertices.ToList();
+		outline.enabled = false;
 		soft.enabled = true;
-		shadowed.SetVerticesDirty();
-		AssertLayers(shadowed.vertices, plainShadowed, softOffsets.ToArray(), new Color32(0, 0, 0, 32));
+		text.SetVerticesDirty();
+		AssertLayers(text.vertices, plain, softOffsets.ToArray(), new Color32(0, 0, 0, 32));
 	}
 
 	static void AssertLayers(List<UIVertex> verts, List<UIVertex> plain, Vector2[] offsets, Color32 shadow)
@@ -101,41 +95,35 @@ public class EffectsTests
 	[Fact]
 	public void TypewriterTypesAndStartsAgainLightFlickersAndParticlesTurnOnAndOff()
 	{
-		GameRun g = new GameRun();
-		Typewriter typer = null;
-		LightFlicker flicker = null;
-		ParticleElt particles = null;
-		Engine.Build(() =>
-		{
-			typer = Scenes.Make<Typewriter>("Story");
-			flicker = Scenes.Make<LightFlicker>("Torch", setup: f => f.gameObject.AddComponent<Light>().intensity = 2f);
-			particles = Scenes.Make<ParticleElt>("Sparks");
-		});
-		typer.GetComponent<Text>().text = "Hello";
-		LimitVisibleCharacters limit = typer.GetComponent<LimitVisibleCharacters>();
-		Light light = flicker.GetComponent<Light>();
+		GameRun g = new GameRun().Run("scene Effects");
+		Light light = Object.FindObjectOfType<Light>();
 		HashSet<float> intensities = new HashSet<float>();
 		for (int i = 0; i < 15; i++)
 		{
 			g.Run("frames 1");
 			intensities.Add(light.intensity);
 		}
-		Assert.Equal(2, limit.visibleCharacterCount);
+		string[] screen = g.Screen().Split('\n');
+		Assert.Contains("  Story: He", screen);
+		Assert.Contains("  Torch lights at " + light.intensity.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), screen);
 		Assert.True(intensities.Count > 5);
-		Assert.All(intensities, f => Assert.InRange(f, 1.5f, 2f));
+		Assert.All(intensities, f => Assert.InRange(f, 0.5f, 1f));
 		g.Run("frames 12");
-		Assert.Equal(4, limit.visibleCharacterCount);
+		Assert.Contains("  Story: Hell", g.Screen().Split('\n'));
 		g.Run("frames 18");
-		Assert.InRange(limit.visibleCharacterCount, 0, 2);
+		Assert.DoesNotContain("Story: Hell", g.Screen());
 
-		flicker.flicker = false;
+		Object.FindObjectOfType<LightFlicker>().flicker = false;
 		float still = light.intensity;
 		g.Run("frames 5");
 		Assert.Equal(still, light.intensity);
 
-		particles.Play();
-		Assert.All(particles.ps, ps => Assert.True(ps.isPlaying && ps.emission.enabled));
-		particles.Stop();
-		Assert.All(particles.ps, ps => Assert.False(ps.isPlaying || ps.emission.enabled));
+		ParticleElt particles = Object.FindObjectOfType<ParticleElt>();
+		g.Run("call ParticleElt.Play");
+		Assert.Contains("  particles playing: Sparks x10", g.Screen().Split('\n'));
+		Assert.All(particles.ps, ps => Assert.True(ps.emission.enabled));
+		g.Run("call ParticleElt.Stop");
+		Assert.DoesNotContain("particles playing", g.Screen());
+		Assert.All(particles.ps, ps => Assert.False(ps.emission.enabled));
 	}
 }

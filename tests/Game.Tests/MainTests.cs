@@ -70,11 +70,13 @@ public class MainTests
 		Assert.False(quests[(int)Quest.eMonster].bReady);
 		QuestElt game = quests[(int)Quest.eGame];
 		Assert.True(game.bReady);
-		Assert.True(game.goGet.activeSelf);
+		// Only the finished quest shows its "Claim"; none is done.
+		string screen = g.Screen();
+		Assert.Single(screen.Split('\n'), l => l.EndsWith(": Claim"));
+		Assert.Contains("PageMain/Quest2/goGet/textGet: Claim", screen);
+		Assert.DoesNotContain(": Done", screen);
 
-		game.Click();
-		game.Click();
-		g.Run("frames 1");
+		g.Run("call Quest2.QuestElt.Click", "call Quest2.QuestElt.Click");
 		Assert.Equal(200, Gold);
 		Assert.Equal(2, Cash);
 		Assert.Equal("ChallengerⅡ", game.textTitle.text);
@@ -111,7 +113,7 @@ public class MainTests
 		Assert.Empty(Info.save.dictEquip);
 		Assert.Equal(-1, (long)Info.save.nEquipItem[(int)type]);
 		Assert.False(list[0].gameObject.activeSelf);
-		Assert.False(PageMain.obj.goDetail.activeSelf);
+		Assert.DoesNotContain("textDetail", g.Screen());
 	}
 
 	[Fact]
@@ -149,7 +151,7 @@ public class MainTests
 		TraitElt[] traits = PageMain.obj.listTrait;
 		Assert.Equal("0/10", traits[(int)Trait.eBAtk].textNum.text);
 		Assert.Equal(Color.gray, traits[(int)Trait.eCAtk].imgFrame.color);
-		Assert.False(traits[(int)Trait.eCAtk].goNum.activeSelf);
+		Assert.DoesNotContain("Trait" + (int)Trait.eCAtk + "/", g.Screen());
 
 		// Level 3 and a point in base attack open combo attack, which wants both.
 		Info.save.nExp = 10 + 160;

@@ -94,7 +94,7 @@ public class ServicesTests
 
 		FailFrom(g, item, 5);
 		Assert.Equal(0, (int)item.nItemEnchant);
-		int price = Number(Shown(g, "PopupItemEnchant/textRepairPrice"));
+		int price = Number(Shown(g, "PopupItemEnchant/goFail/textRepairPrice"));
 		Assert.True(price > 0);
 		g.Run("call PopupItemEnchant.CallRepair true");
 		Assert.Equal("PopupCash", Top());
@@ -136,7 +136,7 @@ public class ServicesTests
 		g.Run("call PopupMsg.ClickYes", "call PageMain.set_nGold 1000000");
 		FailFrom(g, item, 4);
 		Assert.Equal(4, (int)item.nItemEnchant);
-		Assert.False(PopupItemEnchant.obj.goFail.activeSelf);
+		Assert.DoesNotContain("goFail/", g.Screen());
 	}
 
 	[Fact]
@@ -266,9 +266,9 @@ public class ServicesTests
 		Assert.Equal("Player", best.playerName);
 		Assert.True(best.score > 1000 && best.score == Info.save.nMaxScore);
 
-		Scenes.Make<RankElt>().SetRank(best.playerName, 1, best.score, (short)best.unit, true);
-		Assert.Equal(best.score.ToString(), Shown(g, "RankElt/textScore"));
-		Assert.Equal("Player", Shown(g, "RankElt/textName"));
-		Assert.Equal("1", Shown(g, "RankElt/textRank"));
+		g.Run("call PopupGameResult.ClickOK", "frames 70", "call RankElt.SetRank " + best.playerName + " 1 " + best.score + " " + best.unit + " true");
+		Assert.Equal(best.score.ToString(), Shown(g, "PageMain/Rank/textScore"));
+		Assert.Equal("Player", Shown(g, "PageMain/Rank/textName"));
+		Assert.Equal("1", Shown(g, "PageMain/Rank/textRank"));
 	}
 }
