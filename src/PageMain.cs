@@ -53,6 +53,7 @@ public class PageMain : UIMgr
 
 	long uidDetail = -1;
 	short sShowUnit = 0;
+	Trait eTrait;
 
 	public int nGold
 	{
@@ -96,6 +97,15 @@ public class PageMain : UIMgr
 		// The day's dailies scale with the level, so it is worked out first.
 		Info.CheckLevel();
 		Info.CheckNewDaily();
+
+		// Battles' trait exp becomes points, each point wanting more than the one before.
+		while ((int)Info.save.nTraitExp >= Info.GetTraitNeedExp(Info.save.nAccTrait))
+		{
+			Info.save.nTraitExp -= Info.GetTraitNeedExp(Info.save.nAccTrait);
+			Info.save.nAccTrait++;
+			Info.save.nTrait++;
+		}
+
 		GPGSMgr.single.CheckAchievement();
 
 		rhythmTool.audioSource.volume = Info.save.bMusic ? 0.6f : 0;
@@ -166,6 +176,15 @@ public class PageMain : UIMgr
 		RefreshAlarm();
 	}
 
+	/// <summary>
+	/// What the top buttons call: PopupOption, PopupDaily, PopupCash or PopupBlackMarket.
+	/// </summary>
+	public void ClickPopup(string strName)
+	{
+		PlaySound("Button_A");
+		AddPage(strName);
+	}
+
 	public void ClickBattle()
 	{
 		PlaySound("Button_A");
@@ -183,6 +202,7 @@ public class PageMain : UIMgr
 	#region Trait
 	public void RefreshTrait(Trait eID)
 	{
+		eTrait = eID;
 		for (int i = 0; i < listTrait.Length; i++)
 			listTrait[i].Refresh(eID);
 
@@ -190,6 +210,20 @@ public class PageMain : UIMgr
 		textTraitName.text = BData.GetString(data.strName);
 		textTraitDesc.text = BData.GetString(data.strDesc);
 		textTraitPoint.text = Info.save.nTrait.ToString();
+	}
+
+	/// <summary>
+	/// Learns the selected trait when it is open (as TraitElt shows it) and the points cover its cost.
+	/// </summary>
+	public void ClickLearnTrait()
+	{
+		TraitData data = BData.GetTrait(eTrait);
+		bool bOpen = (int)Info.nLevel >= data.nLevel && (data.ePre == Trait.eNone || Info.GetTrait(data.ePre) > 0);
+		if (!bOpen || (int)Info.save.nTrait < data.nCost || !Info.AddTrait(eTrait))
+			return;
+
+		SaveManager.Save();
+		RefreshTrait(eTrait);
 	}
 	#endregion
 
@@ -225,6 +259,19 @@ public class PageMain : UIMgr
 		goDetail.SetActive(true);
 	}
 
+	public void ClickEquip()
+	{
+		Info.save.nEquipItem[(int)BData.GetEquip(Info.GetPlayerItem(uidDetail).sID).eType] = uidDetail;
+		SaveManager.Save();
+		SetDetailEquip(uidDetail);
+		RefreshItem(uidDetail);
+	}
+
+	public void ClickEnchant()
+	{
+		((PopupItemEnchant)AddPage("PopupItemEnchant")).RefreshItem(uidDetail);
+	}
+
 	public void ClickSell()
 	{
 		GetMsg().SetYesNo("ItemSell", BData.GetString("UI0203").Replace("[Gold]", Info.GetEquipSellPrice(uidDetail).ToString("N0")), BData.GetString("UI0148"), BData.GetString("UI0149"));
@@ -246,6 +293,7 @@ public class PageMain : UIMgr
 		uidDetail = -1;
 		SaveManager.Save();
 		RefreshItem(-1);
+		ReallocQuest();
 	}
 	#endregion
 
@@ -271,9 +319,21 @@ public class PageMain : UIMgr
 		return bDiscount ? nPrice * 7 / 10 : nPrice;
 	}
 
+	/// <summary>
+	/// Chooses the shown character when owned; else offers the discount ad when it can be bought
+	/// at the discount, or buys it at full price.
+	/// </summary>
 	public void ClickBuyUnit()
 	{
-		GetMsg().SetYesNo("AdsDiscountUnit", BData.GetString("UI0204"), BData.GetString("UI0148"), BData.GetString("UI0149"));
+		if (Info.GetPlayerUnit(sShowUnit).bOwn)
+		{
+			Info.save.sEquipUnit = sShowUnit;
+			SaveManager.Save();
+		}
+		else if (Info.CheckUnlockUnit(sShowUnit) && (BData.GetUnit(sShowUnit).nCash > 0 ? nCash : nGold) >= GetUnitPrice(true))
+			GetMsg().SetYesNo("AdsDiscountUnit", BData.GetString("UI0204"), BData.GetString("UI0148"), BData.GetString("UI0149"), true);
+		else
+			PayUnit(false);
 	}
 
 	public void PayUnit(bool bDiscount)
@@ -299,6 +359,7 @@ public class PageMain : UIMgr
 		Info.save.sEquipUnit = sShowUnit;
 		SaveManager.Save();
 		ShowUnit(sShowUnit);
+		ReallocQuest();
 	}
 	#endregion
 }

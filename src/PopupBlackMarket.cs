@@ -69,7 +69,8 @@ public class PopupBlackMarket : UIPage {
         PageMain.obj.nCash -= nPrice;
         Info.AddPlayerItem(eData);
         Info.AddDailyProgress(CALMENO.Daily.eNewItem, 1, CALMENO.Operation.eAdd);
-        PageMain.obj.RefreshAlarm();
+        PageMain.obj.RefreshItem(-1);
+        PageMain.obj.ReallocQuest();
         goItemPurchase.SetActive(false);
         SaveManager.Save();
         Info.PlaySound("Cash");

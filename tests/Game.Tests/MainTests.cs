@@ -85,17 +85,17 @@ public class MainTests
 	}
 
 	[Fact]
-	public void AnOwnedItemIsListedShownAndSold()
+	public void AnOwnedItemIsListedShownEquippedForTheBattleAndSold()
 	{
 		GameRun g = new GameRun().ToMain();
-		PlayerEquipData item = Info.CreateRandomItem(9, (byte)ItemGrade.eB);
+		PlayerEquipData item = new PlayerEquipData { UID = Info.save.ItemUID++, sID = 1, byGrade = (byte)ItemGrade.eB, nItemLevel = 10 };
+		item.eStat[0] = Stat.eRAtk;
+		item.fFactor[0] = 0.5f;
 		Info.AddPlayerItem(item);
-		Equip type = BData.GetEquip(item.sID).eType;
-		Info.save.nEquipItem[(int)type] = item.UID;
 		g.Run("scene Main", "frames 1");
 		ShopItemElt[] list = PageMain.obj.listItem;
 		Assert.Equal(new[] { true, false }, new[] { list[0].gameObject.activeSelf, list[1].gameObject.activeSelf });
-		Assert.True(list[0].goEquip.activeSelf && list[0].goLock.activeSelf);
+		Assert.True(!list[0].goEquip.activeSelf && list[0].goLock.activeSelf);
 
 		list[0].OnClick();
 		int price = Info.GetEquipSellPrice(item.UID);
@@ -106,46 +106,64 @@ public class MainTests
 		Assert.Contains("textDetailPrice: " + price + "G", screen);
 		Assert.False(list[0].goLock.activeSelf);
 
-		g.Run("call PageMain.ClickSell");
+		// Equipped, its stat is the hero's in the next battle (the first character has none of its own).
+		g.Run("call PageMain.ClickEquip");
+		Assert.True(list[0].goEquip.activeSelf);
+		g.Run("scene Battle", "frames 1");
+		Assert.Equal(Info.GetStatConvert(item, 0, 0), PageBattle.obj.player.fStat[(int)Stat.eRAtk]);
+		g.Run("scene Main", "frames 1", "call ShopItemElt.OnClick", "call PageMain.ClickSell");
+		list = PageMain.obj.listItem;
+		Assert.Equal("1 / 3", PageMain.obj.listQuest[(int)Quest.eCountItem].textGuage.text);
 		Assert.Contains("Sell for " + price + "G?", g.Screen());
 		g.Run("call PopupMsg.ClickYes");
 		Assert.Equal(price, Gold);
 		Assert.Empty(Info.save.dictEquip);
-		Assert.Equal(-1, (long)Info.save.nEquipItem[(int)type]);
+		Assert.Equal(-1, (long)Info.save.nEquipItem[(int)Equip.eWeapon]);
+		Assert.Equal("0 / 3", PageMain.obj.listQuest[(int)Quest.eCountItem].textGuage.text);
 		Assert.False(list[0].gameObject.activeSelf);
 		Assert.DoesNotContain("textDetail", g.Screen());
 	}
 
 	[Fact]
-	public void AnUnlockedCharacterIsBoughtAndALockedOrUnaffordableOneRefused()
+	public void AnUnlockedCharacterIsBoughtAnOwnedOneChosenAndALockedOrUnaffordableOneRefused()
 	{
 		GameRun g = new GameRun().ToMain().Run("call PageMain.ShowUnit 5");
 		PageMain page = PageMain.obj;
 		Assert.True(page.goUnitLock.activeSelf);
-		g.Run("call PageMain.ShowUnit 1", "call PageMain.ClickBuyUnit", "call PopupMsg.ClickNo");
+		// Without the discount's price no ad is offered.
+		g.Run("call PageMain.ShowUnit 1", "call PageMain.ClickBuyUnit");
 		Assert.False(page.goUnitLock.activeSelf);
 		Assert.Contains("Not enough funds.", g.Screen());
 		Assert.False(Info.GetPlayerUnit(1).bOwn);
 
+		// Escape closes the ad's offer; No buys at full price.
 		Info.save.nGold = 1500;
-		g.Run("call PopupMsg.ClickYes", "call PageMain.ClickBuyUnit", "call PopupMsg.ClickNo");
+		g.Run("call PopupMsg.ClickYes", "call PageMain.ClickBuyUnit", "key Escape");
+		Assert.Same(page, UIPage.focused);
+		Assert.Equal(1500, Gold);
+		g.Run("call PageMain.ClickBuyUnit", "call PopupMsg.ClickNo");
 		Assert.True(Info.GetPlayerUnit(1).bOwn);
 		Assert.Equal(500, Gold);
 		Assert.Equal(1, (short)Info.save.sEquipUnit);
 		Assert.Equal("", page.textUnitPrice.text);
+		Assert.Equal("2 / 2", page.listQuest[(int)Quest.eCountChar].textGuage.text);
+		g.Run("call PageMain.ShowUnit 0", "call PageMain.ClickBuyUnit");
+		Assert.Equal(0, (short)Info.save.sEquipUnit);
+		Assert.Same(page, UIPage.focused);
 
 		// Owning the first unlocks the fifth; the seventh wants a best score of 30,000.
 		g.Run("call PageMain.ShowUnit 5");
 		Assert.False(page.goUnitLock.activeSelf);
 		Info.save.nGold = 100000;
-		g.Run("call PageMain.ShowUnit 7", "call PageMain.PayUnit False");
+		g.Run("call PageMain.ShowUnit 7", "call PageMain.ClickBuyUnit");
 		Assert.True(page.goUnitLock.activeSelf);
+		Assert.Same(page, UIPage.focused);
 		Assert.False(Info.GetPlayerUnit(7).bOwn);
 		Assert.Equal(100000, Gold);
 	}
 
 	[Fact]
-	public void TraitsShowOpenPointsAndSelection()
+	public void TraitsShowOpenPointsAndSelectionBattlesExpBecomesPointsAndATraitIsLearned()
 	{
 		GameRun g = new GameRun().ToMain();
 		TraitElt[] traits = PageMain.obj.listTrait;
@@ -153,12 +171,18 @@ public class MainTests
 		Assert.Equal(Color.gray, traits[(int)Trait.eCAtk].imgFrame.color);
 		Assert.DoesNotContain("Trait" + (int)Trait.eCAtk + "/", g.Screen());
 
-		// Level 3 and a point in base attack open combo attack, which wants both.
+		// Combo attack, not open yet, is not learned.
+		Info.save.nTrait = 1;
+		g.Run("call PageMain.RefreshTrait eCAtk", "call PageMain.ClickLearnTrait");
+		Assert.Equal(0, Info.GetTrait(Trait.eCAtk));
+
+		// Level 3 and a point in base attack open combo attack, which wants both. Battles' trait exp
+		// of 100 + 110 + 5 gives two more points, 5 left over.
 		Info.save.nExp = 10 + 160;
-		Info.save.nTrait = 5;
-		Info.AddTrait(Trait.eBAtk);
+		Info.save.nTraitExp = 215;
 		Info.AddTrait(Trait.eCrScore, false);
-		g.Run("scene Main", "frames 1", "call PageMain.RefreshTrait eCAtk");
+		g.Run("scene Main", "frames 1", "call PageMain.ClickLearnTrait", "call PageMain.RefreshTrait eCAtk");
+		Assert.Equal(5, (int)Info.save.nTraitExp);
 		traits = PageMain.obj.listTrait;
 		TraitElt baseAtk = traits[(int)Trait.eBAtk], comboAtk = traits[(int)Trait.eCAtk], crScore = traits[(int)Trait.eCrScore];
 		Assert.Equal(Color.white, comboAtk.imgFrame.color);
@@ -167,7 +191,10 @@ public class MainTests
 		Assert.True(crScore.imgOverFrame.gameObject.activeSelf);
 		Assert.False(crScore.goNum.activeSelf);
 		Assert.Equal(new[] { comboAtk }, traits.Where(t => t.goHighlight.activeSelf));
-		Assert.Contains("PageMain/textTraitPoint: 4", g.Screen());
+		Assert.Contains("PageMain/textTraitPoint: 2", g.Screen());
+		g.Run("call PageMain.ClickLearnTrait", "call PageMain.ClickLearnTrait", "call PageMain.ClickLearnTrait");
+		Assert.Equal("2/10", comboAtk.textNum.text);
+		Assert.Contains("PageMain/textTraitPoint: 0", g.Screen());
 	}
 
 	[Fact]

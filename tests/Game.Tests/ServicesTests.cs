@@ -59,7 +59,7 @@ public class ServicesTests
 	[Fact]
 	public void DailyShowsThreeMissionsPaysAFinishedOneOnceAndRefreshesOnceByAd()
 	{
-		GameRun g = Boot().Run("call UIMgr.AddPage PopupDaily");
+		GameRun g = Boot().Run("call PageMain.ClickPopup PopupDaily");
 		for (int i = 0; i < 3; i++)
 			Assert.Equal("0 / " + Info.GetDailyNum(i), Shown(g, "PopupDaily/textQuestProg" + i));
 
@@ -129,7 +129,7 @@ public class ServicesTests
 	{
 		GameRun g = Boot();
 		PlayerEquipData item = NewItem();
-		g.Run("call UIMgr.AddPage PopupItemEnchant", "call PopupItemEnchant.RefreshItem " + item.UID, "call PopupItemEnchant.Enchant", "frames 61");
+		g.Run("scene Main", "frames 1", "call ShopItemElt.OnClick", "call PageMain.ClickEnchant", "call PopupItemEnchant.Enchant", "frames 61");
 		Assert.Equal("PopupMsg", Top());
 		Assert.Equal(0, (int)item.nItemEnchant);
 
@@ -142,7 +142,7 @@ public class ServicesTests
 	[Fact]
 	public void BlackMarketSellsItsItemForCashOrSendsToTheCashShop()
 	{
-		GameRun g = Boot().Run("call UIMgr.AddPage PopupBlackMarket", "call PopupBlackMarket.Purchase");
+		GameRun g = Boot().Run("call PageMain.ClickPopup PopupBlackMarket", "call PopupBlackMarket.Purchase");
 		Assert.Equal("PopupCash", Top());
 		Assert.Empty(Info.save.dictEquip);
 
@@ -151,12 +151,13 @@ public class ServicesTests
 		g.Run("call PopupCash.Close", "call PageMain.set_nCash " + (price + 1), "call PopupBlackMarket.Purchase");
 		Assert.Equal(1, Cash);
 		Assert.Equal(level, "Lv." + Info.save.dictEquip.Values.Single().nItemLevel);
+		Assert.True(PageMain.obj.listItem[0].gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void CashShopShowsSevenPricesAndTheStoreNeverPays()
 	{
-		GameRun g = Boot().Run("call UIMgr.AddPage PopupCash");
+		GameRun g = Boot().Run("call PageMain.ClickPopup PopupCash");
 		for (int i = 0; i < 7; i++)
 			Assert.DoesNotContain("Error", Shown(g, "PopupCash/textItemPrice" + i));
 		for (int i = 0; i < 7; i++)
@@ -206,7 +207,7 @@ public class ServicesTests
 	[Fact]
 	public void OptionsToggleMusicAndSoundAndSaveOnClose()
 	{
-		GameRun g = Boot().Run("call UIMgr.AddPage PopupOption", "call PopupOption.MusicToggle", "call PopupOption.SoundToggle");
+		GameRun g = Boot().Run("call PageMain.ClickPopup PopupOption", "call PopupOption.MusicToggle", "call PopupOption.SoundToggle");
 		Assert.Equal("OFF", Shown(g, "PopupOption/textBtnMusic"));
 		Assert.Equal(0f, PageMain.obj.rhythmTool.audioSource.volume);
 		Assert.Equal(0f, PageMain.obj.asFX.volume);
