@@ -251,7 +251,7 @@ public class PageMain : UIMgr
 		imgDetail.sprite = RSMgr.GetSprite(equip.strSprite);
 		textDetailName.text = BData.GetString(equip.strName);
 		textDetailLevel.text = "Lv." + data.nItemLevel.ToString() + " +" + data.nItemEnchant.ToString();
-		textDetailGrade.text = (byte)data.byGrade == (byte)ItemGrade.eS ? "S" : (byte)data.byGrade == (byte)ItemGrade.eA ? "A" : (byte)data.byGrade == (byte)ItemGrade.eB ? "B" : "C";
+		textDetailGrade.text = (byte)data.byGrade == (byte)ItemGrade.S ? "S" : (byte)data.byGrade == (byte)ItemGrade.A ? "A" : (byte)data.byGrade == (byte)ItemGrade.B ? "B" : "C";
 		textDetailMain.text = desc[2];
 		textDetailStat.text = desc[0];
 		textDetailNum.text = desc[1];

@@ -41,8 +41,8 @@ public class PopupBlackMarket : UIPage {
         imgItemSprite.sprite = RSMgr.GetSprite(BData.GetEquip(eData.sID).strSprite);
         textItemName.text = BData.GetString(BData.GetEquip(eData.sID).strName);
         textItemLevel.text = "Lv." + eData.nItemLevel.ToString();
-        textItemGrade.text = eData.byGrade == (int)CALMENO.ItemGrade.eS ? "S" : eData.byGrade == (int)CALMENO.ItemGrade.eA ? "A" : eData.byGrade == (int)CALMENO.ItemGrade.eB ? "B" : "C";
-        imgItemGrade.color = eData.byGrade == (int)CALMENO.ItemGrade.eS ? Color.cyan : eData.byGrade == (int)CALMENO.ItemGrade.eA ? new Color(0.12f, 1f, 0f) : eData.byGrade == (int)CALMENO.ItemGrade.eB ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
+        textItemGrade.text = eData.byGrade == (int)CALMENO.ItemGrade.S ? "S" : eData.byGrade == (int)CALMENO.ItemGrade.A ? "A" : eData.byGrade == (int)CALMENO.ItemGrade.B ? "B" : "C";
+        imgItemGrade.color = eData.byGrade == (int)CALMENO.ItemGrade.S ? Color.cyan : eData.byGrade == (int)CALMENO.ItemGrade.A ? new Color(0.12f, 1f, 0f) : eData.byGrade == (int)CALMENO.ItemGrade.B ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
 
         string[] strStat = Info.GetEquipDiffDesc(eData, true);
         textItemSubStat.text = strStat[0];

@@ -258,13 +258,13 @@ public class PopupGameResult : UIPage
 					Info.AddDailyProgress(Daily.eNewItem, 1, Operation.eOverwrite);
 					Info.AddPlayerItem(data);
 
-					textChestItemClass[nChestIdx].text = data.byGrade == (byte)ItemGrade.eS ? "S" :
-						data.byGrade == (byte)ItemGrade.eA ? "A" :
-						data.byGrade == (byte)ItemGrade.eB ? "B" : "C";
+					textChestItemClass[nChestIdx].text = data.byGrade == (byte)ItemGrade.S ? "S" :
+						data.byGrade == (byte)ItemGrade.A ? "A" :
+						data.byGrade == (byte)ItemGrade.B ? "B" : "C";
 
-					imgChestItemClass[nChestIdx].color = data.byGrade == (byte)ItemGrade.eS ? Color.cyan :
-						data.byGrade == (byte)ItemGrade.eA ? new Color(0.12f, 1f, 0f) :
-						data.byGrade == (byte)ItemGrade.eB ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
+					imgChestItemClass[nChestIdx].color = data.byGrade == (byte)ItemGrade.S ? Color.cyan :
+						data.byGrade == (byte)ItemGrade.A ? new Color(0.12f, 1f, 0f) :
+						data.byGrade == (byte)ItemGrade.B ? new Color(0.6f, 0f, 1f) : new Color(0.4f, 0.4f, 0.4f);
 
 					imgChestItemClass[nChestIdx].enabled = true;
 					imgChestItem[nChestIdx].sprite = RSMgr.GetSprite(equip.strSprite);

@@ -5,9 +5,9 @@ namespace CALMENO
 	/// </summary>
 	public enum ItemGrade
 	{
-		eC,
-		eB,
-		eA,
-		eS
+		C,
+		B,
+		A,
+		S
 	}
 }

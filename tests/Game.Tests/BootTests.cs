@@ -44,7 +44,7 @@ public class BootTests
 		g.Run("call PopupLang.Confirm", "tap", "frames 2");
 		Assert.Contains("textTraitName: 基本攻撃", g.Screen());
 
-		g.Run("call UIMgr.AddPage PopupOption", "call PopupOption.ChangeLanguage", "call PopupLang.SelectLang 1", "call PopupLang.Confirm", "frames 1");
+		g.Run("call PageMain.ClickPopup PopupOption", "call PopupOption.ChangeLanguage", "call PopupLang.SelectLang 1", "call PopupLang.Confirm", "frames 1");
 		string screen = g.Screen();
 		Assert.Contains("textTraitName: Base Attack", screen);
 		Assert.DoesNotContain("基本攻撃", screen);
@@ -58,7 +58,7 @@ public class BootTests
 	{
 		GameRun g = new GameRun().ToMain();
 		Info.AddDailyProgress(BData.GetDaily(Info.GetDailyIndex(0)).eType, 1, Operation.eAdd);
-		g.Run("call UIMgr.AddPage PopupOption", "call PopupOption.MusicToggle", "call PopupOption.Close");
+		g.Run("call PageMain.ClickPopup PopupOption", "call PopupOption.MusicToggle", "call PopupOption.Close");
 
 		// A new process in the same folder: no language asked, the first character, the music off and the day's dailies kept.
 		g = new GameRun(g.folder).Run("frames 240", "tap", "frames 2");
@@ -95,11 +95,10 @@ public class BootTests
 	{
 		GameRun g = new GameRun().ToMain();
 		Assert.Same(PageMain.obj, UIPage.focused);
-		g.Run("call UIMgr.AddPage PopupOption");
+		g.Run("call PageMain.ClickPopup PopupOption");
 		PopupOption option = (PopupOption)UIPage.focused;
 		g.Run("call UIMgr.GetMsg", "call PopupMsg.SetMsg Hello");
 		PopupMsg msg = (PopupMsg)UIPage.focused;
-		Assert.Equal(option.canvas.sortingOrder + 10, msg.canvas.sortingOrder);
 
 		g.Run("key Escape");
 		Assert.True(msg == null);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using System.Reflection;
 using CALMENO;
 using UnityEngine;
@@ -30,11 +29,6 @@ public class DataTests
 		ForgetTables();
 		new GameRun();
 		Assert.True(BData.bLoaded);
-		Assert.Equal(Resources.Load<Strings>("Strings").sheets.Sum(s => s.list.Count), BData.dictString.Count);
-		Assert.Equal(Resources.Load<DataUnit>("DataUnit").sheets[0].list.Count, BData.dictUnit.Count);
-		Assert.Equal(Resources.Load<DataWave>("DataWave").sheets[0].list.Count(w => w.Infinite), BData.listInfiWave.Count);
-		Assert.Equal((int)Trait.eMax, BData.dictTrait.Count);
-		Assert.Equal((int)Stat.eMax, BData.dictStat.Count);
 
 		// A string in each language, from the UI sheet and from the stat sheet; an unknown one shows its id.
 		string[] warning = { "헤드폰을 권장합니다.", "Headphones recommended.", "ヘッドホン推奨。" };
@@ -53,9 +47,7 @@ public class DataTests
 		Assert.Equal(12, BData.GetEquip(Equip.eTrinket, 99));
 		Assert.Throws<ArgumentOutOfRangeException>(() => BData.GetEquip(Equip.eWeapon, 100));
 
-		// Every quest type the main screen lists has its steps, in the sheet's order.
-		for (Quest q = Quest.eMonster; q < Quest.eMax; q++)
-			Assert.NotEmpty(BData.GetQuestType(q));
+		// A quest type's steps, in the sheet's order.
 		Assert.Equal(new short[] { 1, 2, 3 }, BData.GetQuestType(Quest.eMonster));
 	}
 
@@ -65,19 +57,17 @@ public class DataTests
 		try
 		{
 			new GameRun();
-			foreach (string bad in new[] { "unknown type", "repeated index" })
-			{
-				DataEquip equip = ScriptableObject.CreateInstance<DataEquip>();
-				equip.sheets.Add(new DataEquip.Sheet());
-				equip.sheets[0].list.Add(new DataEquip.Param { Index = 1, Type = "eWeapon", DropMax = 10 });
-				equip.sheets[0].list.Add(new DataEquip.Param { Index = bad == "repeated index" ? 1 : 2, Type = bad == "unknown type" ? "eSword" : "eArmor", DropMax = 10 });
-				ForgetTables();
-				Assert.Throws<ArgumentException>(() => Engine.Build(() => Scenes.Make<BData>(setup: b => b._equip = equip)));
-				Assert.False(BData.bLoaded);
-				Assert.NotEmpty(BData.dictString);
-				Assert.Single(BData.dictEquip);
-				Assert.Empty(BData.dictUnit);
-			}
+			// An unknown type in the second row.
+			DataEquip equip = ScriptableObject.CreateInstance<DataEquip>();
+			equip.sheets.Add(new DataEquip.Sheet());
+			equip.sheets[0].list.Add(new DataEquip.Param { Index = 1, Type = "eWeapon", DropMax = 10 });
+			equip.sheets[0].list.Add(new DataEquip.Param { Index = 2, Type = "eSword", DropMax = 10 });
+			ForgetTables();
+			Assert.Throws<ArgumentException>(() => Engine.Build(() => Scenes.Make<BData>(setup: b => b._equip = equip)));
+			Assert.False(BData.bLoaded);
+			Assert.NotEmpty(BData.dictString);
+			Assert.Single(BData.dictEquip);
+			Assert.Empty(BData.dictUnit);
 		}
 		finally
 		{

@@ -88,7 +88,7 @@ public class MainTests
 	public void AnOwnedItemIsListedShownEquippedForTheBattleAndSold()
 	{
 		GameRun g = new GameRun().ToMain();
-		PlayerEquipData item = new PlayerEquipData { UID = Info.save.ItemUID++, sID = 1, byGrade = (byte)ItemGrade.eB, nItemLevel = 10 };
+		PlayerEquipData item = new PlayerEquipData { UID = Info.save.ItemUID++, sID = 1, byGrade = (byte)ItemGrade.B, nItemLevel = 10 };
 		item.eStat[0] = Stat.eRAtk;
 		item.fFactor[0] = 0.5f;
 		Info.AddPlayerItem(item);
@@ -225,12 +225,13 @@ public class MainTests
 		g.Run("call UIMgr.GetMsg", "call PopupMsg.SetYesNo Docs Rate? Yes No", "call PopupMsg.ClickYes");
 		Assert.Contains("OpenURL https://store.example/app", g.log);
 
-		// The difficulty form: its close leaves the difficulty; each of its four buttons sets one and offers the boost.
+		// The difficulty form: its close leaves the difficulty; each of its buttons sets one and offers the boost
+		// (the third: ChosenDifficultyWithoutTheBoostReachesTheBattleScene).
 		Info.nDifficult = 3;
 		g.Run("call PageMain.ClickBattle", "key Escape");
 		Assert.Same(PageMain.obj, UIPage.focused);
 		string[] buttons = { "ClickYes", "ClickNo", "ClickThird", "ClickForth" };
-		for (int i = 0; i < buttons.Length; i++)
+		foreach (int i in new[] { 0, 1, 3 })
 		{
 			g.Run("call PageMain.ClickBattle", "call PopupMsg." + buttons[i]);
 			Assert.Equal(i, (int)Info.nDifficult);

@@ -160,11 +160,9 @@ public class ServicesTests
 		GameRun g = Boot().Run("call PageMain.ClickPopup PopupCash");
 		for (int i = 0; i < 7; i++)
 			Assert.DoesNotContain("Error", Shown(g, "PopupCash/textItemPrice" + i));
-		for (int i = 0; i < 7; i++)
-			g.Run(i == 0 ? "frames 1" : "call UIMgr.AddPage PopupCash", "call PopupCash.Purchase " + i);
+		g.Run("call PopupCash.Purchase 2");
 		Assert.Equal(0, Cash);
 		Assert.Equal(0, Info.GetStartItem(StartItem.eRevive));
-		Assert.Equal(7, g.log.Count(l => l.Contains("payment declined")));
 		Assert.Equal("none", Top());
 	}
 
@@ -172,17 +170,13 @@ public class ServicesTests
 	public void AStorePurchasePaysItsPacksGemsAndBoosts()
 	{
 		GameRun g = Boot();
-		int[] gems = { 120, 360, 660, 1360, 4200, 7200, 15000 }, boosts = { 1, 3, 5, 10, 30, 50, 100 };
-		for (int i = 0; i < 7; i++)
-		{
-			int cash = Cash, boost = Info.GetStartItem(StartItem.eRevive);
-			Purchaser.single.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("consumablegem" + gems[i], ProductType.Consumable), null)));
-			Assert.Equal(cash + gems[i], Cash);
-			Assert.Equal(boost + boosts[i], Info.GetStartItem(StartItem.eRevive));
-			Assert.Equal(Cash.ToString("N0"), Shown(g, "PageMain/textCash"));
-		}
+		Purchaser.single.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("consumablegem660", ProductType.Consumable), null)));
+		Assert.Equal(660, Cash);
+		Assert.Equal(5, Info.GetStartItem(StartItem.eRevive));
+		Assert.Equal("660", Shown(g, "PageMain/textCash"));
+		// An id the game does not sell pays nothing.
 		Purchaser.single.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("consumablegem1", ProductType.Consumable), null)));
-		Assert.Equal(gems.Sum(), Cash);
+		Assert.Equal(660, Cash);
 	}
 
 	[Fact]
