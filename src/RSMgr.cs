@@ -5,12 +5,10 @@ using UnityEngine;
 /// </summary>
 public class RSMgr : MonoBehaviour
 {
-	public static RSMgr single;
 	public static bool loaded = false;
 
 	void Awake()
 	{
-		single = this;
 		loaded = true;
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for the Camera Shake package (Thinksquirrel.CShake.CameraShake): Shake is accepted and
-// counted; nothing is drawn, so nothing moves.
+// Stand-in for the Camera Shake package (Thinksquirrel.CShake.CameraShake): Shake is accepted;
+// nothing is drawn, so nothing moves.
 using UnityEngine;
 
 namespace Thinksquirrel.CShake
@@ -8,12 +8,8 @@ namespace Thinksquirrel.CShake
 	{
 		public enum ShakeType { CameraMatrix, LocalPosition }
 
-		/// <summary>How many shakes were asked for.</summary>
-		public int shakeCount { get; private set; }
-
 		public void Shake(ShakeType shakeType, int numberOfShakes, Vector3 shakeAmount, Vector3 rotationAmount, float distance, float speed, float decay, float uiShakeModifier, bool multiplyByTimeScale)
 		{
-			shakeCount++;
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the anti-cheat package's ObscuredPrefs: the same calls as UnityEngine.PlayerPrefs,
-// stored straight through PlayerPrefs (no encryption).
+// Stand-in for the anti-cheat package's ObscuredPrefs: GetInt and SetInt, stored straight through
+// PlayerPrefs (no encryption).
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -8,13 +8,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     {
         public static int GetInt(string key, int defaultValue = 0) { return PlayerPrefs.GetInt(key, defaultValue); }
         public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return PlayerPrefs.GetFloat(key, defaultValue); }
-        public static void SetFloat(string key, float value) { PlayerPrefs.SetFloat(key, value); }
-        public static string GetString(string key, string defaultValue = "") { return PlayerPrefs.GetString(key, defaultValue); }
-        public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
-        public static bool HasKey(string key) { return PlayerPrefs.HasKey(key); }
-        public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(key); }
-        public static void DeleteAll() { PlayerPrefs.DeleteAll(); }
-        public static void Save() { PlayerPrefs.Save(); }
     }
 }

@@ -2,12 +2,11 @@
 // ObscuredShort, ObscuredLong, ObscuredByte and ObscuredString. They hold their plain value (no encryption),
 // convert implicitly to and from it, compare and hash by value, and are [Serializable] for BinaryFormatter.
 using System;
-using System.Globalization;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt>, IComparable, IFormattable
+    public struct ObscuredInt : IEquatable<ObscuredInt>
     {
         private int value;
 
@@ -26,17 +25,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) { return obj is ObscuredInt other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredInt other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredInt other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
-        public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>, IComparable, IFormattable
+    public struct ObscuredFloat : IEquatable<ObscuredFloat>
     {
         private float value;
 
@@ -45,27 +39,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.value; }
 
-        public static ObscuredFloat operator ++(ObscuredFloat input) { input.value++; return input; }
         public static ObscuredFloat operator --(ObscuredFloat input) { input.value--; return input; }
-
-        public static bool operator ==(ObscuredFloat a, ObscuredFloat b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredFloat a, ObscuredFloat b) { return a.value != b.value; }
 
         public bool Equals(ObscuredFloat other) { return value.Equals(other.value); }
         public override bool Equals(object obj) { return obj is ObscuredFloat other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredFloat other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredFloat other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
-        public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
     [Serializable]
-    public struct ObscuredShort : IEquatable<ObscuredShort>, IComparable<ObscuredShort>, IComparable, IFormattable
+    public struct ObscuredShort : IEquatable<ObscuredShort>
     {
         private short value;
 
@@ -84,17 +69,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) { return obj is ObscuredShort other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredShort other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredShort other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
-        public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
     [Serializable]
-    public struct ObscuredLong : IEquatable<ObscuredLong>, IComparable<ObscuredLong>, IComparable, IFormattable
+    public struct ObscuredLong : IEquatable<ObscuredLong>
     {
         private long value;
 
@@ -113,17 +93,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) { return obj is ObscuredLong other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredLong other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredLong other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
-        public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
     [Serializable]
-    public struct ObscuredByte : IEquatable<ObscuredByte>, IComparable<ObscuredByte>, IComparable, IFormattable
+    public struct ObscuredByte : IEquatable<ObscuredByte>
     {
         private byte value;
 
@@ -142,17 +117,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) { return obj is ObscuredByte other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredByte other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredByte other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
-        public string ToString(IFormatProvider provider) { return value.ToString(provider); }
-        public string ToString(string format, IFormatProvider provider) { return value.ToString(format, provider); }
     }
 
     [Serializable]
-    public struct ObscuredBool : IEquatable<ObscuredBool>, IComparable<ObscuredBool>, IComparable
+    public struct ObscuredBool : IEquatable<ObscuredBool>
     {
         private bool value;
 
@@ -168,37 +138,22 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) { return obj is ObscuredBool other && Equals(other); }
         public override int GetHashCode() { return value.GetHashCode(); }
 
-        public int CompareTo(ObscuredBool other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return obj is ObscuredBool other ? CompareTo(other) : value.CompareTo(obj); }
-
         public override string ToString() { return value.ToString(); }
     }
 
     [Serializable]
-    public sealed class ObscuredString : IEquatable<ObscuredString>, IComparable<ObscuredString>, IComparable
+    public sealed class ObscuredString : IEquatable<ObscuredString>
     {
         private string value;
 
         public ObscuredString(string value) { this.value = value; }
 
-        public int Length { get { return value.Length; } }
-
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value?.value; }
-
-        public static bool operator ==(ObscuredString a, ObscuredString b) { return string.Equals(a?.value, b?.value); }
-        public static bool operator !=(ObscuredString a, ObscuredString b) { return !string.Equals(a?.value, b?.value); }
-        public static bool operator ==(ObscuredString a, string b) { return string.Equals(a?.value, b); }
-        public static bool operator !=(ObscuredString a, string b) { return !string.Equals(a?.value, b); }
-        public static bool operator ==(string a, ObscuredString b) { return string.Equals(a, b?.value); }
-        public static bool operator !=(string a, ObscuredString b) { return !string.Equals(a, b?.value); }
 
         public bool Equals(ObscuredString other) { return other is not null && string.Equals(value, other.value); }
         public override bool Equals(object obj) { return obj is ObscuredString other ? Equals(other) : obj is string s && string.Equals(value, s); }
         public override int GetHashCode() { return value == null ? 0 : value.GetHashCode(); }
-
-        public int CompareTo(ObscuredString other) { return string.CompareOrdinal(value, other?.value); }
-        public int CompareTo(object obj) { return string.CompareOrdinal(value, obj is ObscuredString o ? o.value : obj as string); }
 
         public override string ToString() { return value; }
     }

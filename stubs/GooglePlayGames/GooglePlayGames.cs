@@ -25,7 +25,7 @@ namespace GooglePlayGames.Native.PInvoke
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum ResponseStatus { Success = 1, SuccessWithStale = 2, LicenseCheckFailed = -1, InternalError = -2, NotAuthorized = -3, VersionUpdateRequired = -4, Timeout = -5 }
+	public enum ResponseStatus { }
 }
 
 namespace GooglePlayGames.BasicApi.Events

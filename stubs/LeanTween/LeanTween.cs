@@ -1,6 +1,6 @@
 // Stand-in for the LeanTween tween package (LeanTween, LTDescr, LeanTweenType): tweens really move
 // their values from where they are (when the delay has passed) to the target over the duration, with
-// approximate easing curves, loops and ping-pong, and call setOnComplete at the end. A hidden
+// approximate easing curves, loops and ping-pong, and call setOnComplete at the end. A
 // "LeanTween" object, kept across scenes, advances them each frame by Time.deltaTime; a tween whose
 // target object has been destroyed is dropped.
 using System;
@@ -13,9 +13,7 @@ public enum LeanTweenType
 	notUsed, linear, once, clamp, pingPong, punch,
 	easeInQuad, easeOutQuad, easeInOutQuad,
 	easeInCubic, easeOutCubic, easeInOutCubic,
-	easeInQuart, easeOutQuart, easeInOutQuart,
 	easeInQuint, easeOutQuint, easeInOutQuint,
-	easeInSine, easeOutSine, easeInOutSine,
 	easeInExpo, easeOutExpo, easeInOutExpo,
 	easeInCirc, easeOutCirc, easeInOutCirc,
 	easeInBack, easeOutBack, easeInOutBack
@@ -107,9 +105,7 @@ public class LTDescr
 		{
 			case LeanTweenType.easeInQuad: return t * t;
 			case LeanTweenType.easeInCubic: return t * t * t;
-			case LeanTweenType.easeInQuart: return t * t * t * t;
 			case LeanTweenType.easeInQuint: return t * t * t * t * t;
-			case LeanTweenType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
 			case LeanTweenType.easeInExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
 			case LeanTweenType.easeInCirc: return 1f - Mathf.Sqrt(Math.Max(0f, 1f - t * t));
 			case LeanTweenType.easeInBack: return t * t * (2.70158f * t - 1.70158f);
@@ -162,7 +158,6 @@ public class LeanTween
 		if (runner == null)
 		{
 			runner = new GameObject("LeanTween");
-			runner.hideFlags = HideFlags.HideAndDontSave;
 			UnityEngine.Object.DontDestroyOnLoad(runner);
 			runner.AddComponent<LeanTweenRunner>();
 		}
@@ -222,11 +217,6 @@ public class LeanTween
 	public static LTDescr alpha(RectTransform rt, float to, float time)
 	{
 		Graphic g = rt.GetComponent<Graphic>();
-		if (g == null)
-		{
-			CanvasGroup cg = rt.GetComponent<CanvasGroup>();
-			return Add(rt.gameObject, time, V(to), () => V(cg == null ? 1f : cg.alpha), v => { if (cg != null) cg.alpha = v.x; });
-		}
 		return Add(rt.gameObject, time, V(to), () => V(g.color.a), v => { Color c = g.color; c.a = v.x; g.color = c; });
 	}
 	public static LTDescr color(RectTransform rt, Color to, float time) { return GraphicColor(rt.GetComponent<Graphic>(), rt, to, time); }

@@ -69,7 +69,6 @@ public class RhythmTool : MonoBehaviour
 		}
 	}
 
-	public Analysis All { get { return analyses?[0]; } }
 	public Analysis Low { get { return analyses?[1]; } }
 	public Analysis Mid { get { return analyses?[2]; } }
 	public Analysis High { get { return analyses?[3]; } }

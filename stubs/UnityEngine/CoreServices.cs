@@ -28,20 +28,13 @@ namespace UnityEngine
 		internal static void Reset() { time = 0f; unscaledTime = 0f; timeScale = 1f; }
 	}
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, Menu, Mouse0, Mouse1
-	}
+	public enum KeyCode { Escape, N }
 
 	/// <summary>Answers what the host pressed for the current frame.</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly HashSet<int> buttons = new HashSet<int>();
-		public static Vector3 mousePosition;
 
 		public static void PressKey(KeyCode key) { keys.Add(key); }
 		public static void PressMouse(int button = 0) { buttons.Add(button); }
@@ -49,12 +42,7 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
-		public static bool GetMouseButton(int button) { return buttons.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool anyKeyDown { get { return keys.Count > 0 || buttons.Count > 0; } }
-		public static int touchCount { get { return buttons.Count; } }
 	}
 
 	public static class Debug
@@ -63,8 +51,6 @@ namespace UnityEngine
 		public static Action<string> output = Console.WriteLine;
 		public static void Log(object message) { output?.Invoke(message?.ToString() ?? "Null"); }
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
-		public static void LogException(Exception e) { Log(e.ToString()); }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -84,7 +70,6 @@ namespace UnityEngine
 		}
 		public static string version = "1.0";
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isMobilePlatform { get { return true; } }
 		public static bool runInBackground;
 		public static int targetFrameRate = 60;
 		public static bool quitRequested { get; private set; }
@@ -96,11 +81,8 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1080;
-		public static int height = 1920;
 		public static int sleepTimeout;
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	/// <summary>Preferences kept in one JSON file under Application.persistentDataPath.</summary>
 	public static class PlayerPrefs
@@ -125,13 +107,8 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key); return v != null && int.TryParse(v, out int n) ? n : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key); return v != null && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 		internal static void Reset() { values = null; }
 	}
@@ -151,13 +128,7 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
-	public class Sprite : Object
-	{
-		public Texture2D texture = new Texture2D(1, 1);
-		public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
-	}
-
-	public class Font : Object { }
+	public class Sprite : Object { }
 
 	public class Shader : Object
 	{
@@ -172,17 +143,12 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
-		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; }
 		public void SetColor(string n, Color c) { props[n] = c; }
 		public void SetFloat(string n, float f) { props[n] = f; }
-		public float GetFloat(string n) { return props.TryGetValue(n, out object o) ? (float)o : 0f; }
-		public void SetTextureOffset(string n, Vector2 v) { mainTextureOffset = v; }
 	}
 
 	/// <summary>A clip's samples, interleaved by channel. A blank placeholder is one second of silence.</summary>
@@ -213,7 +179,6 @@ namespace UnityEngine
 			Array.Copy(buffer, 0, data, offsetSamples * channels, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
 			return true;
 		}
-		public bool LoadAudioData() { return true; }
 	}
 
 	/// <summary>Plays a clip in time: its position advances with the frames, by its pitch, and it stops at the clip's end unless it loops.</summary>
@@ -223,8 +188,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake;
 		public float time;
 		public bool isPlaying { get; private set; }
 		public int timeSamples
@@ -234,9 +197,7 @@ namespace UnityEngine
 		}
 
 		public void Play() { if (clip == null) return; if (!isPlaying && time >= clip.length) time = 0f; isPlaying = true; EnsureClock(); }
-		public void Play(ulong delay) { Play(); }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { if (clip != null) isPlaying = true; EnsureClock(); }
 		public void Stop() { isPlaying = false; time = 0f; }
 		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1f) { }
@@ -278,13 +239,11 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
 	public class ParticleSystemRenderer : Renderer { }
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		internal bool emitting = true;
 		public struct EmissionModule
 		{
@@ -293,30 +252,15 @@ namespace UnityEngine
 		}
 		public EmissionModule emission { get { return new EmissionModule { ps = this }; } }
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { Play(); }
 		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { Stop(); }
-		public void Clear() { }
-		public void Emit(int count) { }
 	}
 
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public Color color = Color.white;
-		public float range = 10f;
 	}
 
-	public class Camera : Behaviour
-	{
-		public static Camera main { get { return FindObjectOfType<Camera>(); } }
-		public float orthographicSize = 5f;
-		public Color backgroundColor;
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-	}
-
-	public class Collider : Component { public bool enabled = true; }
+	public class Camera : Behaviour { }
 
 	/// <summary>
 	/// Resources.Load: a data asset (a ScriptableObject) is read from Resources/&lt;name&gt;.json beside
@@ -331,7 +275,6 @@ namespace UnityEngine
 		public static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static Object Load(string path, Type type)
 		{
@@ -358,7 +301,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		internal static void Reset() { cache.Clear(); }
 	}
 

@@ -9,36 +9,15 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class Canvas : Behaviour
 	{
 		public int sortingOrder;
 		public bool overrideSorting;
-		public string sortingLayerName = "Default";
-		public RenderMode renderMode;
-		public Camera worldCamera;
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
-	}
-}
-
-namespace UnityEngine.Events
-{
-	public delegate void UnityAction();
-
-	public class UnityEvent
-	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-		public void AddListener(UnityAction a) { listeners.Add(a); }
-		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 }
 
@@ -67,8 +46,6 @@ namespace UnityEngine.EventSystems
 
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -77,11 +54,8 @@ namespace UnityEngine.UI
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
-		public Vector4 tangent;
 		public Color32 color;
-		public Vector2 uv0, uv1, uv2, uv3;
-		public static UIVertex simpleVert { get { return new UIVertex { color = new Color32(255, 255, 255, 255), normal = Vector3.back }; } }
+		public Vector2 uv0, uv1;
 	}
 
 
@@ -90,14 +64,9 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> verts = new List<UIVertex>();
 		readonly List<int> indices = new List<int>();
 
-		public int currentVertCount { get { return verts.Count; } }
-		public int currentIndexCount { get { return indices.Count; } }
 		public void Clear() { verts.Clear(); indices.Clear(); }
-		public void AddVert(UIVertex v) { verts.Add(v); }
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { verts.Add(new UIVertex { position = position, color = color, uv0 = uv0 }); }
 		public void AddTriangle(int a, int b, int c) { indices.Add(a); indices.Add(b); indices.Add(c); }
-		public void PopulateUIVertex(ref UIVertex v, int i) { v = verts[i]; }
-		public void SetUIVertex(UIVertex v, int i) { verts[i] = v; }
 
 		/// <summary>The triangles as a flat stream, three vertices each.</summary>
 		public void GetUIVertexStream(List<UIVertex> stream)
@@ -147,11 +116,8 @@ namespace UnityEngine.UI
 			set { _material = value; }
 		}
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
 		public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) { }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
-		public virtual void SetAllDirty() { SetVerticesDirty(); }
 
 		public virtual void SetVerticesDirty()
 		{
@@ -182,15 +148,10 @@ namespace UnityEngine.UI
 		public int characterCount { get { return (owner.text ?? "").Length; } }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
 	public class Text : MaskableGraphic
 	{
 		string _text = "";
 		public int fontSize = 14;
-		public Font font;
-		public TextAnchor alignment;
-		public bool supportRichText = true;
 		readonly TextGenerator generator = new TextGenerator();
 
 		public Text() { generator.owner = this; }
@@ -204,7 +165,6 @@ namespace UnityEngine.UI
 		internal int VisibleCharacters { get { return _text.Count(ch => !char.IsWhiteSpace(ch)); } }
 		public TextGenerator cachedTextGenerator { get { return generator; } }
 		public float preferredWidth { get { return _text.Length * fontSize * 0.5f; } }
-		public float preferredHeight { get { return (_text.Count(ch => ch == '\n') + 1) * fontSize * 1.2f; } }
 
 		protected override void OnPopulateMesh(VertexHelper vh)
 		{
@@ -220,19 +180,10 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite;
-		public Sprite overrideSprite;
 		public Type type;
-		public FillMethod fillMethod;
 		public float fillAmount = 1f;
-		public bool preserveAspect;
 		public void SetNativeSize() { }
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture;
 	}
 
 	public class Selectable : UIBehaviour
@@ -240,11 +191,7 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable
-	{
-		public class ButtonClickedEvent : Events.UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
 	{

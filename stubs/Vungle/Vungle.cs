@@ -1,7 +1,5 @@
-// Stand-in for the Vungle ads plugin: an ad is always available, and playAd completes at once,
-// raising onAdStartedEvent and then onAdFinishedEvent with IsCompletedView true.
+// Stand-in for the Vungle ads plugin: an ad is always available.
 using System;
-using UnityEngine;
 
 public class AdFinishedEventArgs
 {
@@ -21,11 +19,4 @@ public static class Vungle
 	public static void init(string androidAppId, string iosAppId, string windowsAppId) { }
 
 	public static bool isAdvertAvailable() { return true; }
-
-	public static void playAd()
-	{
-		Debug.Log("[Vungle] video watched");
-		onAdStartedEvent?.Invoke();
-		onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { TimeWatched = 15, TotalDuration = 15, IsCompletedView = true });
-	}
 }

@@ -3,7 +3,6 @@
 // was sent. Like the web service, it outlives a scene change: the one made at boot is kept, and
 // later ones step aside.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class dreamloLeaderBoard : MonoBehaviour
@@ -37,7 +36,4 @@ public class dreamloLeaderBoard : MonoBehaviour
 		if (best)
 			scores[playerName] = new Score { playerName = playerName, score = totalScore, unit = unit };
 	}
-
-	/// <summary>The kept scores, best first.</summary>
-	public Score[] GetScores() { return scores.Values.OrderByDescending(s => s.score).ToArray(); }
 }

@@ -257,12 +257,12 @@ public class ServicesTests
 			"call PopupTutorial.Next", "call PopupTutorial.Next", "call PopupTutorial.Next", "frames 240");
 		PageBattle.obj.nScore = 1000;
 		g.Run("key Escape", "call PopupPause.Quit");
-		dreamloLeaderBoard.Score best = dreamloLeaderBoard.obj.GetScores().Single();
-		Assert.Equal("Player", best.playerName);
-		Assert.True(best.score > 1000 && best.score == Info.save.nMaxScore);
+		int nBest = Info.save.nMaxScore;
+		Assert.True(nBest > 1000);
+		Assert.Equal("[dreamlo] Player " + nBest + ": best score kept", Assert.Single(g.log, l => l.StartsWith("[dreamlo] ")));
 
-		g.Run("call PopupGameResult.ClickOK", "frames 70", "call RankElt.SetRank " + best.playerName + " 1 " + best.score + " " + best.unit + " true");
-		Assert.Equal(best.score.ToString(), Shown(g, "PageMain/Rank/textScore"));
+		g.Run("call PopupGameResult.ClickOK", "frames 70", "call RankElt.SetRank Player 1 " + nBest + " " + Info.save.sLastUnit + " true");
+		Assert.Equal(nBest.ToString(), Shown(g, "PageMain/Rank/textScore"));
 		Assert.Equal("Player", Shown(g, "PageMain/Rank/textName"));
 		Assert.Equal("1", Shown(g, "PageMain/Rank/textRank"));
 	}
