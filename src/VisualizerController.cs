@@ -52,7 +52,9 @@ public class VisualizerController : MonoBehaviour {
 
   void OnReadyToPlay(){
     rhythmTool.Play();
-    low = rhythmTool.Low; mid = rhythmTool.Mid; high = rhythmTool.High;
+    low = rhythmTool.Low;
+    mid = rhythmTool.Mid;
+    high = rhythmTool.High;
 
 		// start with a fresh list of lines for this song.
 		lines = new List<Line>();       
