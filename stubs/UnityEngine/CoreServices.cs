@@ -118,15 +118,9 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
 	}
 
-	public class Texture : Object
-	{
-		public int width = 1, height = 1;
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public class Sprite : Object { }
 
@@ -294,7 +288,7 @@ namespace UnityEngine
 				o = type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(type);
 			}
 			else if (type == typeof(AudioClip)) o = AudioClip.Create(name, 44100, 1, 44100, false);
-			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(1, 1);
+			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D();
 			else o = (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			cache[(path, type)] = o;
