@@ -218,8 +218,7 @@ public class PageMain : UIMgr
 	public void ClickLearnTrait()
 	{
 		TraitData data = BData.GetTrait(eTrait);
-		bool bOpen = (int)Info.nLevel >= data.nLevel && (data.ePre == Trait.eNone || Info.GetTrait(data.ePre) > 0);
-		if (!bOpen || (int)Info.save.nTrait < data.nCost || !Info.AddTrait(eTrait))
+		if (!TraitElt.CheckOpen(data) || (int)Info.save.nTrait < data.nCost || !Info.AddTrait(eTrait))
 			return;
 
 		SaveManager.Save();
@@ -319,6 +318,12 @@ public class PageMain : UIMgr
 		return bDiscount ? nPrice * 7 / 10 : nPrice;
 	}
 
+	/// <summary>The cash or gold the shown character is priced in.</summary>
+	int GetUnitFunds()
+	{
+		return BData.GetUnit(sShowUnit).nCash > 0 ? nCash : nGold;
+	}
+
 	/// <summary>
 	/// Chooses the shown character when owned; else offers the discount ad when it can be bought
 	/// at the discount, or buys it at full price.
@@ -330,7 +335,7 @@ public class PageMain : UIMgr
 			Info.save.sEquipUnit = sShowUnit;
 			SaveManager.Save();
 		}
-		else if (Info.CheckUnlockUnit(sShowUnit) && (BData.GetUnit(sShowUnit).nCash > 0 ? nCash : nGold) >= GetUnitPrice(true))
+		else if (Info.CheckUnlockUnit(sShowUnit) && GetUnitFunds() >= GetUnitPrice(true))
 			GetMsg().SetYesNo("AdsDiscountUnit", BData.GetString("UI0204"), BData.GetString("UI0148"), BData.GetString("UI0149"), true);
 		else
 			PayUnit(false);
@@ -343,7 +348,7 @@ public class PageMain : UIMgr
 		if (Info.GetPlayerUnit(sShowUnit).bOwn || !Info.CheckUnlockUnit(sShowUnit))
 			return;
 
-		if ((data.nCash > 0 ? nCash : nGold) < nPrice)
+		if (GetUnitFunds() < nPrice)
 		{
 			GetMsg().SetMsg(BData.GetString("UI0106"));
 			return;

@@ -25,11 +25,7 @@ public class TraitElt : MonoBehaviour
 	public void Refresh(Trait _eID)
 	{
 		TraitData info = BData.GetTrait(eID);
-
-        // A trait is open when Info.nLevel reaches the trait's nLevel and, if it has a
-        // prerequisite, that prerequisite has at least one point.
-        bool bOpen = ((int)Info.nLevel >= info.nLevel) && 
-					 (info.ePre == Trait.eNone ? true : Info.GetTrait(info.ePre) > 0);
+		bool bOpen = CheckOpen(info);
 		int nCur = Info.GetTrait(eID);
 
 		imgIcon.color = (nCur > 0 ? Color.white : Color.gray);
@@ -40,6 +36,14 @@ public class TraitElt : MonoBehaviour
 		textNum.color = imgNumFrame.color = (nCur > 0 ? colorOn : colorOff);
 		textNum.text = nCur.ToString() + "/" + info.nMax.ToString();
 		goHighlight.SetActive(eID == _eID);
+	}
+
+	public static bool CheckOpen(TraitData info)
+	{
+        // A trait is open when Info.nLevel reaches the trait's nLevel and, if it has a
+        // prerequisite, that prerequisite has at least one point.
+        return ((int)Info.nLevel >= info.nLevel) && 
+					 (info.ePre == Trait.eNone ? true : Info.GetTrait(info.ePre) > 0);
 	}
 
 	public void Click()

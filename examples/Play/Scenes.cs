@@ -89,8 +89,8 @@ public static partial class Scenes
 		{
 			for (int i = 0; i < 3; i++)
 			{
-				p.textQuestComp[i].transform.SetParent(p.goQuestComplete[i].transform, false);
-				p.textQuestGet[i].transform.SetParent(p.goQuestGetReward[i].transform, false);
+				In(p.goQuestComplete[i], p.textQuestComp[i]);
+				In(p.goQuestGetReward[i], p.textQuestGet[i]);
 			}
 		});
 
