@@ -107,9 +107,9 @@ public class GPGSMgr : MonoBehaviour
         if (Info.nCountMaxItem >= 1)                             Social.ReportProgress("ACHIEVEMENT_ID_MAX_ITEM", 100.0f, (bool success) => { });
         if (Info.nCountMaxPet >= 1)                              Social.ReportProgress("ACHIEVEMENT_ID_MAX_PET", 100.0f, (bool success) => { });
 
-        if (Info.nCountMaxChar >= BData.dictUnit.Keys.Count)     Social.ReportProgress("ACHIEVEMENT_ID_MAX_CHAR", 100.0f, (bool success) => { });
-        if (Info.nCountMaxItem >= BData.dictEquip.Keys.Count)    Social.ReportProgress("ACHIEVEMENT_ID_MAX_ITEM", 100.0f, (bool success) => { });
-        if (Info.nCountMaxPet >= BData.dictPet.Keys.Count)      Social.ReportProgress("ACHIEVEMENT_ID_MAX_PET", 100.0f, (bool success) => { });
+        if (Info.nCountMaxChar >= BData.dictUnit.Keys.Count)     Social.ReportProgress("ACHIEVEMENT_ID_ALL_MAX_CHAR", 100.0f, (bool success) => { });
+        if (Info.nCountMaxItem >= BData.dictEquip.Keys.Count)    Social.ReportProgress("ACHIEVEMENT_ID_ALL_MAX_ITEM", 100.0f, (bool success) => { });
+        if (Info.nCountMaxPet >= BData.dictPet.Keys.Count)      Social.ReportProgress("ACHIEVEMENT_ID_ALL_MAX_PET", 100.0f, (bool success) => { });
 
         if ((int)Info.save.stat.nMaxStage >= 1)             Social.ReportProgress("ACHIEVEMENT_ID_STAGE_1", 100.0f, (bool success) => { });
         if ((int)Info.save.stat.nMaxStage >= 2)             Social.ReportProgress("ACHIEVEMENT_ID_STAGE_2", 100.0f, (bool success) => { });

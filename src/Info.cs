@@ -276,7 +276,10 @@ public class Info : MonoBehaviour {
     }
 
     public static bool CanLevelUp() {
-        return ((int)save.nExp >= GetNeedExp((int)Info.nLevel));
+        // save.nExp is the total, so it is compared to the total that the next level needs.
+        int nNeed = 0;
+        for (int i = 0; i < (int)Info.nLevel; ++i) nNeed += GetNeedExp(i);
+        return ((int)save.nExp >= nNeed);
     }
     #endregion
     
@@ -329,7 +332,7 @@ public class Info : MonoBehaviour {
         if( UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo")) return true;
         if( Vungle.isAdvertAvailable() ) return true;
         if( AdColony.IsV4VCAvailable( strADCZoneID ) ) return true;
-        return true;
+        return false;
     }
 
     public static void AddBoostSet(int nNum) {

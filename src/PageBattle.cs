@@ -1489,9 +1489,9 @@ public class PageBattle : UIMgr
         int nResult = (int)((Info.save.nStartItem[1] * 5 + 50 + player.fStat[22]) * fAdjScore[(int)eAdj]);
         if(player.sID == 7)
         {
-            CALMENO.UnitData unit17 = BData.GetUnit(17);
-            int nLevel = Info.GetPlayerUnit(17).nLevel;
-            nResult = (int)(nResult * (1 + (1 - player.fHP / player.fMaxHP) * (unit17.fSp1 + unit17.fSp1Grow) * 0.01f));
+            CALMENO.UnitData unit7 = BData.GetUnit(7);
+            int nLevel = Info.GetPlayerUnit(7).nLevel;
+            nResult = (int)(nResult * (1 + (1 - player.fHP / player.fMaxHP) * (unit7.fSp1 + unit7.fSp1Grow * nLevel) * 0.01f));
         }
         nResult += eAdj == CALMENO.Adjust.ePerfect ? (int)player.fStat[27] : 0;
         if (UnityEngine.Random.Range(0, 100) < player.fStat[7] && Info.GetTrait(CALMENO.Trait.eCrScore) > 0)
@@ -1667,7 +1667,7 @@ public class PageBattle : UIMgr
             CreateWave(data);
 
             if(data.bBoss)
-                fDist = data.fDist;
+                fDist = data.fDist + nInfi * 100 * Info.BASIC_DIST;
 
             listWave.RemoveAt(0);
         }

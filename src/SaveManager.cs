@@ -30,7 +30,7 @@ public class SaveManager : MonoBehaviour {
 	public static void Load () {
 		if(File.Exists (Application.persistentDataPath + "/FileName.dat")){
 			BinaryFormatter bf = new BinaryFormatter();	
-			FileStream file = File.Open (Application.persistentDataPath + "/FileName.dat", FileMode.Open);
+			using FileStream file = File.Open (Application.persistentDataPath + "/FileName.dat", FileMode.Open);
 			
 			Info.save = (CALMENO.SaveData) bf.Deserialize (file);
 			file.Close ();
@@ -40,7 +40,7 @@ public class SaveManager : MonoBehaviour {
 		strOld = "BeatFantasyFree";
 		if (File.Exists (Application.persistentDataPath.Replace(strOld, "BeatFantasy") + "/FileName.dat")) {
 			BinaryFormatter bf = new BinaryFormatter ();	
-			FileStream file = File.Open (Application.persistentDataPath.Replace(strOld, "BeatFantasy") + "/FileName.dat", FileMode.Open);
+			using FileStream file = File.Open (Application.persistentDataPath.Replace(strOld, "BeatFantasy") + "/FileName.dat", FileMode.Open);
 			
 			CALMENO.SaveData oldSaveData = (CALMENO.SaveData)bf.Deserialize (file);
 			file.Close ();

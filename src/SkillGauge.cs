@@ -68,8 +68,8 @@ public class SkillGauge : MonoBehaviour
 		imgFill.color = nCharge == info.nCool ? highlight :color;
 
 		// Width is 0 when empty, otherwise 16 plus 206 times the rate. Half charge gives 119 and
-		// full charge gives 222.
-		float fRate = Mathf.Min(1.0f, nCharge /(float)info.nCool);
+		// full charge gives 222; a skill without cooldown is always full.
+		float fRate = info.nCool > 0 ? Mathf.Min(1.0f, nCharge /(float)info.nCool) : 1.0f;
 		imgFill.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (222.0f * fRate) + (fRate != 0 ? (16.0f *(1-fRate)) : 0));
 	}
 }

@@ -346,7 +346,7 @@ public class PopupPetSummon : UIPage {
 		foreach (var pr in pRender2)
 			pr.sortingOrder = canvas.sortingOrder+3;
 		upper.sortingOrder = canvas.sortingOrder+2;
-		uid = uid;
+		this.uid = uid;
 
 		CALMENO.PlayerEquipData pData = Info.GetPlayerItem(uid);
 		CALMENO.EquipData data = BData.GetEquip ((short)pData.sID);

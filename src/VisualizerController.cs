@@ -156,6 +156,7 @@ public class VisualizerController : MonoBehaviour {
 	    }
 	    foreach (Line remove in removeLines){
 	      lines.Remove(remove);
+	      Destroy(remove.LineObject.GetComponent<MeshRenderer>().material);
 	      Destroy(remove.LineObject);
 	    }
 
@@ -187,6 +188,7 @@ public class VisualizerController : MonoBehaviour {
 
     foreach(Line remove in removeLines){
       lines.Remove(remove);
+      Destroy(remove.LineObject.GetComponent<MeshRenderer>().material);
       Destroy(remove.LineObject);
     }
   }

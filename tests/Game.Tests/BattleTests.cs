@@ -136,6 +136,20 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheMonksScoreGrowsWithTheHealthHeHasLostAndHisLevel()
+	{
+		GameRun run = new GameRun().ToMain();
+		Info.SetPlayerUnit(7, true, 5);
+		Info.save.sEquipUnit = 7;
+		run.Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 70",
+			"call PopupTutorial.Next", "call PopupTutorial.Next", "call PopupTutorial.Next");
+		Page.player.fHP = Page.player.fMaxHP / 2;
+		TapAt(run, 1, 597f);
+		// A Perfect's 50, half health lost and his skill 20 + 2 a level: 50 x (1 + 0.5 x 30%).
+		Assert.Equal(57, Page.nScore);
+	}
+
+	[Fact]
 	public void ALineItemTakesEffectInThePlayersLaneOnly()
 	{
 		GameRun run = ToBattle();

@@ -22,6 +22,13 @@ public class RulesTests
 			Assert.Equal(cases[i, 1], (int)Info.nLevel);
 			Assert.True(cases[i, 2] < 0 || cases[i, 2] == Info.nCurExp);
 		}
+
+		// A level-up is due once the total exp reaches what the next level needs in all (1550 for level 6).
+		Info.save.nExp = 1000;
+		Assert.Equal(5, Info.CheckLevel());
+		Assert.False(Info.CanLevelUp());
+		Info.save.nExp = 1550;
+		Assert.True(Info.CanLevelUp());
 	}
 
 	[Fact]

@@ -243,9 +243,14 @@ public class ServicesTests
 		Assert.Empty(platform.achievements);
 		Assert.Empty(platform.scores);
 
+		// Every character at the top level: the one-at-the-top achievement and the all-at-the-top one.
+		foreach (short sID in BData.dictUnit.Keys)
+			Info.SetPlayerUnit(sID, true, 10);
 		g.Run("call GPGSMgr.LoginGPGS", "scene Main", "call GPGSMgr.ReportLeaderBoard", "call GPGSMgr.ShowAchievement");
 		Assert.Equal("Player", Info.GetUserName());
 		Assert.Contains("ACHIEVEMENT_ID_LEVEL_5", platform.achievements.Keys);
+		Assert.Contains("ACHIEVEMENT_ID_MAX_CHAR", platform.achievements.Keys);
+		Assert.Contains("ACHIEVEMENT_ID_ALL_MAX_CHAR", platform.achievements.Keys);
 		Assert.Equal(1234, platform.scores["LEADERBOARD_ID_MAX_SCORE"]);
 		Assert.Contains(g.log, l => l.StartsWith("[Achievements] ") && l.Contains("ACHIEVEMENT_ID_LEVEL_5"));
 	}
