@@ -9,10 +9,15 @@ public class BattleTests
 {
 	static PageBattle Page { get { return PageBattle.obj; } }
 
-	/// <summary>A first boot, Main, a battle of difficulty 0 without the boost, and the tutorial's pages (its countdown runs on).</summary>
-	static GameRun ToBattle()
+	/// <summary>
+	/// A first boot, Main (where setup, if given, changes the save), a battle of difficulty 0 without
+	/// the boost, and the tutorial's pages (its countdown runs on).
+	/// </summary>
+	static GameRun ToBattle(System.Action setup = null)
 	{
-		return new GameRun().ToMain().Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 70",
+		GameRun run = new GameRun().ToMain();
+		setup?.Invoke();
+		return run.Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 70",
 			"call PopupTutorial.Next", "call PopupTutorial.Next", "call PopupTutorial.Next");
 	}
 
@@ -138,11 +143,11 @@ public class BattleTests
 	[Fact]
 	public void TheMonksScoreGrowsWithTheHealthHeHasLostAndHisLevel()
 	{
-		GameRun run = new GameRun().ToMain();
-		Info.SetPlayerUnit(7, true, 5);
-		Info.save.sEquipUnit = 7;
-		run.Run("call PageMain.ClickBattle", "call PopupMsg.ClickYes", "call PopupMsg.ClickNo", "frames 70",
-			"call PopupTutorial.Next", "call PopupTutorial.Next", "call PopupTutorial.Next");
+		GameRun run = ToBattle(() =>
+		{
+			Info.SetPlayerUnit(7, true, 5);
+			Info.save.sEquipUnit = 7;
+		});
 		Page.player.fHP = Page.player.fMaxHP / 2;
 		TapAt(run, 1, 597f);
 		// A Perfect's 50, half health lost and his skill 20 + 2 a level: 50 x (1 + 0.5 x 30%).
