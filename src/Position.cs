@@ -1,5 +1,5 @@
 /// <summary>
-/// Inside namespace CC an unqualified Position means CC.Position, not this one.
+/// Inside namespace CALMENO an unqualified Position means CALMENO.Position, not this one.
 /// </summary>
 public enum Position
 {

@@ -3,7 +3,7 @@ using System;
 namespace CALMENO
 {
 	/// <summary>
-	/// Inside namespace CC this hides System.Action, so delegates must be written System.Action.
+	/// Inside namespace CALMENO this hides System.Action, so delegates must be written System.Action.
 	/// </summary>
 	public enum Action
 	{
