@@ -1101,10 +1101,10 @@ public class PageBattle : UIMgr
                 PopupTutorial.obj.SetPhase(3, 3);
                 rhythmTool.audioSource.Pause();
             }
-            float def = player.fStat[9] * (CheckSpecial(CALMENO.Special.eCharge) ? 3 : 1) * fAdjDmg[(int)eAdj];
-            if (def > 0)
+            float fDash = player.fStat[9] * (CheckSpecial(CALMENO.Special.eCharge) ? 3 : 1) * fAdjDmg[(int)eAdj];
+            if (fDash > 0)
             {
-                MonsterDamage(mon, def);
+                MonsterDamage(mon, fDash);
                 PlaySound("SlashCool0" + UnityEngine.Random.Range(2, 4));
             }
             if (Target == null)
@@ -1158,7 +1158,7 @@ public class PageBattle : UIMgr
                         break;
                 }
 
-                if(obj.sID != 6 && obj.sID != 7)    ShowSpeical((CALMENO.Special)obj.sID);
+                if(obj.sID != 6 && obj.sID != 7)    ShowSpecial((CALMENO.Special)obj.sID);
 				psGet[(int)obj.ePos].Play();
 			}
 			stat.nSpecial++;
@@ -1266,7 +1266,7 @@ public class PageBattle : UIMgr
 
 	private void NextTurn(bool bGold, bool bCalcMove = true)
 	{
-        bool bFight = false;
+        bool bCri = false;
         ++nTurn;
         if(nPlayerSkill[17] > 0)
         {
@@ -1282,15 +1282,15 @@ public class PageBattle : UIMgr
 
                 float damage = GetDamage(CALMENO.Adjust.eGreat, listMonster[i].bBoss);
                 damage *= (unit17.fSp2 + unit17.fSp2Grow * nLevel) * 0.01f;
-                bFight = UnityEngine.Random.Range(0, 100) < player.fStat[7];
-                if(bFight)
+                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                if(bCri)
                 {
                     damage *= 1f + player.fStat[8] * 0.01f;
                 }
                 psThunder[(int)listMonster[i].ePos].transform.localScale = listMonster[i].transform.localScale;
                 psThunder[(int)listMonster[i].ePos].transform.localPosition = listMonster[i].transform.localPosition - new Vector3(0, 256 * listMonster[i].transform.localScale.y, 0);
                 psThunder[(int)listMonster[i].ePos].Play();
-                MonsterDamage(listMonster[i], damage, bFight);
+                MonsterDamage(listMonster[i], damage, bCri);
 
                 bSound = true;
             }
@@ -1583,7 +1583,7 @@ public class PageBattle : UIMgr
         textPlayerSpecial.text = text;
 	}
 
-    private void ShowSpeical(CALMENO.Special eSpe)
+    private void ShowSpecial(CALMENO.Special eSpe)
     {
         string text = string.Empty;
         switch(eSpe)
@@ -2275,7 +2275,7 @@ public class PageBattle : UIMgr
 
     public bool OnPetSkill(CALMENO.PetSkill eType)
     {
-        bool bSpecial = false;
+        bool bCri = false;
         switch(eType)
         {
             case CALMENO.PetSkill.eAttack:
@@ -2289,7 +2289,7 @@ public class PageBattle : UIMgr
                 if(UnityEngine.Random.Range(0, 100) < pet.nPower)
                     return false;
 
-                bSpecial = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
                 float fDamage;
                 for(int i = 0; i < listMonster.Length; ++i)
                 {
@@ -2300,9 +2300,9 @@ public class PageBattle : UIMgr
                         continue;
 
                     fDamage = GetDamage(eAdj, listMonster[i].bBoss);
-                    if(bSpecial)
+                    if(bCri)
                         fDamage *= 1f + player.fStat[8] * 0.01f;
-                    MonsterDamage(listMonster[i], fDamage, bSpecial);
+                    MonsterDamage(listMonster[i], fDamage, bCri);
                     psExplode[(int)listMonster[i].ePos].transform.localPosition = listMonster[i].transform.localPosition;
                     psExplode[(int)listMonster[i].ePos].Play();
                 }
@@ -2336,18 +2336,16 @@ public class PageBattle : UIMgr
             case CALMENO.PetSkill.eScoreToCoin:
             {
                 int nScore2Coin = Mathf.Min(nScore, 120000);
-                int n1 = 0;
-                n1 = nScore2Coin / pet.nPower;
+                int nCoin = nScore2Coin / pet.nPower;
                 nScore -= nScore2Coin;
-                nGold += Mathf.Min(n1 + 2 + Info.GetPlayerPet(pet.sID).nLevel, 120000 / pet.nPower);
+                nGold += Mathf.Min(nCoin + 2 + Info.GetPlayerPet(pet.sID).nLevel, 120000 / pet.nPower);
             }
                 break;
             case CALMENO.PetSkill.eCoinToScore:
             {
                 int nCoin2Score = Mathf.Min(nGold, 200);
-                int n1 = 0;
-                n1 = nCoin2Score / pet.nPower + 1;
-                AddScore(n1 * 10000);
+                int nScoreBonus = nCoin2Score / pet.nPower + 1;
+                AddScore(nScoreBonus * 10000);
                 nGold -= nCoin2Score;
             }
                 break;
