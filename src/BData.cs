@@ -139,9 +139,9 @@ public class BData : MonoBehaviour
             // The literal "None" means no pattern and gives an empty array. Other text is split on
             // commas without trimming, so "1, 2" yields "1" and " 2".
             if (temp.Pattern == "None")
-                data.nPattern = new string[0];
+                data.strPattern = new string[0];
             else
-                data.nPattern = temp.Pattern.Split(',');
+                data.strPattern = temp.Pattern.Split(',');
 
             dictSkill.Add(data.sID, data);
         }

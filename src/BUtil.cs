@@ -28,11 +28,11 @@ public class BUtil : MonoBehaviour
 
         return v3World;
     }
-    public static Color Alpha(MaskableGraphic text, float fAlpha = 0)
+    public static Color Alpha(MaskableGraphic graphic, float fAlpha = 0)
     {
-        Color colorText = text.color;
-        colorText.a = fAlpha;
-        text.color = colorText;
-        return colorText;
+        Color color = graphic.color;
+        color.a = fAlpha;
+        graphic.color = color;
+        return color;
     }
 }

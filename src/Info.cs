@@ -5,7 +5,7 @@ using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class Info : MonoBehaviour {
-    public static Statistics nLastStat;
+    public static Statistics statLast;
     public static CALMENO.SaveData save = new CALMENO.SaveData();
     public static ObscuredInt TRAIT_COST = 15;
 
@@ -38,7 +38,7 @@ public class Info : MonoBehaviour {
     public static ObscuredInt nBattleScore = 0;
     public static ObscuredInt nBattleGold = 0;
     public static ObscuredInt nBattleExp = 0;
-    public static ObscuredFloat nBattleTPExp = 0;    
+    public static ObscuredFloat fBattleTPExp = 0;    
     public static ObscuredFloat fSpd = 0f;
     public static ObscuredInt nLevel = 0;
     public static ObscuredBool bDoubleExp = false;
@@ -426,8 +426,8 @@ public class Info : MonoBehaviour {
         }
         for (int i = 0; i < 3; ++i) {
             int nR = UnityEngine.Random.Range(0, listDailyRand.Count);
-            short _R = listDailyRand[nR];
-            if (_R == (short)Daily.eTotalChar || _R == (short)Daily.eComboBad || _R == (short)Daily.eTotalPet || _R == (short)Daily.eUpgChar || _R == (short)Daily.eMilestone || _R == (short)Daily.eUpgPet) {
+            short sDaily = listDailyRand[nR];
+            if (sDaily == (short)Daily.eTotalChar || sDaily == (short)Daily.eComboBad || sDaily == (short)Daily.eTotalPet || sDaily == (short)Daily.eUpgChar || sDaily == (short)Daily.eMilestone || sDaily == (short)Daily.eUpgPet) {
                 listDailyRand.Remove((short)Daily.eTotalChar);
                 listDailyRand.Remove((short)Daily.eComboBad);
                 listDailyRand.Remove((short)Daily.eTotalPet);
@@ -435,9 +435,9 @@ public class Info : MonoBehaviour {
                 listDailyRand.Remove((short)Daily.eMilestone);
                 listDailyRand.Remove((short)Daily.eUpgPet);
             }
-            listDailyRand.Remove(_R);
-            listDailyRand.Remove(_R);
-            DailyData data = BData.GetDaily(_R);
+            listDailyRand.Remove(sDaily);
+            listDailyRand.Remove(sDaily);
+            DailyData data = BData.GetDaily(sDaily);
             int nNum = (int)( (float)data.nNumMin + ( (float)data.nNumMax - data.nNumMin ) * f );
             if( data.eType == Daily.eScore ) {
                 nNum = (int)( (float)data.nNumMin + ( (float)data.nNumMax - data.nNumMin ) * ( f*f*0.2f ) + ( (float)data.nNumMax - data.nNumMin ) * f*f*f*0.8f );
@@ -617,27 +617,27 @@ public class Info : MonoBehaviour {
         PlayerEquipData pEquipData = GetPlayerItem((long)save.nEquipItem[(int)eData.eType]);
         bool bEmpty = (long)save.nEquipItem[(int)eData.eType] == -1;
         string[] strR = { string.Empty, string.Empty, string.Empty };
-        string strFactor = string.Empty, str1 = string.Empty, str2 = string.Empty;
+        string strFactor = string.Empty, strColorClose = string.Empty, strColorOpen = string.Empty;
         List<Stat> listStat = new List<Stat>();
-        Dictionary<Stat, float> dictOld = new Dictionary<Stat, float>();
-        Dictionary<Stat, float> dictNew = new Dictionary<Stat, float>();
+        Dictionary<Stat, float> dictItem = new Dictionary<Stat, float>();
+        Dictionary<Stat, float> dictEquipped = new Dictionary<Stat, float>();
         for (int i = 0; i < 4; ++i) {
             if(data.eStat[i] == Stat.eNone) continue;
             Stat eS = data.eStat[i];
             if (!listStat.Contains(eS)) listStat.Add(eS);
-            if (!dictOld.ContainsKey(eS))
-                dictOld.Add(eS, GetStatConvert(data, i, (int)data.nItemEnchant));
+            if (!dictItem.ContainsKey(eS))
+                dictItem.Add(eS, GetStatConvert(data, i, (int)data.nItemEnchant));
         }
         if (pEquipData != null) {
             for (int i = 0; i < 4; ++i) {
                 if (pEquipData.eStat[i] == Stat.eNone) continue;
                 Stat eS = pEquipData.eStat[i];
                 if (!listStat.Contains(eS)) listStat.Add(eS);
-                if (!dictNew.ContainsKey(eS))
-                    dictNew.Add(eS, GetStatConvert(pEquipData, i, (int)pEquipData.nItemEnchant));
+                if (!dictEquipped.ContainsKey(eS))
+                    dictEquipped.Add(eS, GetStatConvert(pEquipData, i, (int)pEquipData.nItemEnchant));
             }
         } else {
-            dictNew = dictOld;
+            dictEquipped = dictItem;
         }
         if( eData.eType == Equip.eRing ) bMain = false;
         for (int i = 0; i < listStat.Count; ++i) {
@@ -645,21 +645,21 @@ public class Info : MonoBehaviour {
                 strR[0] += "\n";
                 strR[1] += "\n";
             }
-            float f0 = dictOld.ContainsKey(listStat[i]) ? dictOld[listStat[i]] : 0;
-            float f1 = dictNew.ContainsKey(listStat[i]) ? dictNew[listStat[i]] : 0;
-            float f2 = f0 - f1;
+            float fItem = dictItem.ContainsKey(listStat[i]) ? dictItem[listStat[i]] : 0;
+            float fEquipped = dictEquipped.ContainsKey(listStat[i]) ? dictEquipped[listStat[i]] : 0;
+            float fDiff = fItem - fEquipped;
             string strPer = Info.bStatPer[(int)listStat[i]] ? "%" : string.Empty;
-            if(f2>0) strFactor = "▲(+"+f2.ToString("####0.#")+strPer+")";
-            else if(f2<0) strFactor = "▼(-"+(-f2).ToString("####0.#")+strPer+")";
+            if(fDiff>0) strFactor = "▲(+"+fDiff.ToString("####0.#")+strPer+")";
+            else if(fDiff<0) strFactor = "▼(-"+(-fDiff).ToString("####0.#")+strPer+")";
             else strFactor = "(-)";
-            if(f2==0) {str1 = str2 = string.Empty;}
-            else if(f2<0) {str2 = "<color='#F3235B'>"; str1 = "</color>";}
-            else {str2 = "<color='#64FF00'>"; str1 = "</color>";}
+            if(fDiff==0) {strColorClose = strColorOpen = string.Empty;}
+            else if(fDiff<0) {strColorOpen = "<color='#F3235B'>"; strColorClose = "</color>";}
+            else {strColorOpen = "<color='#64FF00'>"; strColorClose = "</color>";}
             if(bMain && i==0)
-                strR[2] = str2+f0.ToString("####0.#")+strPer+" "+GetStatName(listStat[i])+ ( bEmpty ? string.Empty : " <size='30'>"+strFactor+"</size>" )+ str1; 
+                strR[2] = strColorOpen+fItem.ToString("####0.#")+strPer+" "+GetStatName(listStat[i])+ ( bEmpty ? string.Empty : " <size='30'>"+strFactor+"</size>" )+ strColorClose; 
             else {
-                strR[0] += str2+"◈"+GetStatName(listStat[i])+str1;
-                strR[1] += str2+f0.ToString("####0.#")+strPer+(bEmpty?string.Empty:strFactor)+str1;
+                strR[0] += strColorOpen+"◈"+GetStatName(listStat[i])+strColorClose;
+                strR[1] += strColorOpen+fItem.ToString("####0.#")+strPer+(bEmpty?string.Empty:strFactor)+strColorClose;
             }
         }
         return strR;

@@ -54,14 +54,14 @@ public class LineObject : MonoBehaviour
 		fDist = 0;
 		fMaxDist = Info.DIST_LINEOBJ;
 		fDistFactor = 1f / fMaxDist;
-		float x = -260, y = 0;
+		float y = -260, x = 0;
 		switch (ePos)
 		{
-		case CALMENO.Position.eLeft: y = -330; break;
-		case CALMENO.Position.eRight: y = 330; break;
+		case CALMENO.Position.eLeft: x = -330; break;
+		case CALMENO.Position.eRight: x = 330; break;
 		}
-		v2Start = new Vector2(y / 3f, 450);
-		v2End = new Vector2(y, x);
+		v2Start = new Vector2(x / 3f, 450);
+		v2End = new Vector2(x, y);
 		RectTransform myTrf = this.transform as RectTransform;
 		myTrf.anchoredPosition = v2Start;
 		myTrf.localScale = Vector3.one * 0.2f;

@@ -38,22 +38,22 @@ public class Monster : Unit
 		fDist = 0;
 		fMaxDist = Info.DIST_MONSTER;
 		fDistFactor = 1f / fMaxDist;
-		float x = 180, y = 0;
+		float y = 180, x = 0;
 		v2Start = new Vector2(0, 450);
 		switch (ePos)
 		{
 		case CALMENO.Position.eLeft:
 			v2Start.x = -135;
-			y = -270;
-			x = 200;
+			x = -270;
+			y = 200;
 			break;
 		case CALMENO.Position.eRight:
 			v2Start.x = 135;
-			y = 270;
-			x = 200;
+			x = 270;
+			y = 200;
 			break;
 		}
-		v2End = new Vector2(y, x);
+		v2End = new Vector2(x, y);
 		rt.anchoredPosition = v2Start;
 		rt.localScale = Vector3.one * 0.3f;
 	}
@@ -159,7 +159,7 @@ public class Monster : Unit
 					listCool[i] = 0;
 					PageBattle.obj.UseSkill(this, listGuage[i].info.sID, listPattern[i]++);
 				}
-				if (listPattern[i] >= BData.GetSkill(listGuage[i].info.sID).nPattern.Length)
+				if (listPattern[i] >= BData.GetSkill(listGuage[i].info.sID).strPattern.Length)
 				{
 					listPattern[i] = 0;
 				}

@@ -250,7 +250,7 @@ public class PageBattle : UIMgr
         Info.nBattleGold = 0;
         Info.nBattleScore = 0;
         Info.nBattleExp = 0;
-        Info.nBattleTPExp = 0.0f;
+        Info.fBattleTPExp = 0.0f;
 
         fScore = 0;
         fGold = 0;
@@ -264,7 +264,7 @@ public class PageBattle : UIMgr
         fPitch = 1;
         nInfi = 0;
         nDamageFont = 0;
-        Info.nLastStat = null;
+        Info.statLast = null;
         bRevived = false;
         Info.nAdjCount[0] = Info.nAdjCount[1] = Info.nAdjCount[2] = Info.nAdjCount[3] = Info.nAdjCount[4] = 0;
         imgOutline[0].color = imgOutline[1].color = imgOutline[2].color = imgOutline[3].color = new Color(0, 1f, 1f, 0.7f);
@@ -917,7 +917,7 @@ public class PageBattle : UIMgr
 		{
 			if(eAdj == CALMENO.Adjust.ePerfect || eAdj == CALMENO.Adjust.eGreat)
 			{
-                Info.nBattleTPExp += 1 + 1 * (Info.nDifficult * 0.5f);
+                Info.fBattleTPExp += 1 + 1 * (Info.nDifficult * 0.5f);
 			}
 			Info.nBattleExp++;
 
@@ -1707,19 +1707,19 @@ public class PageBattle : UIMgr
 
         if (skill.eType == CALMENO.PatternType.eProjectile)
         {
-            if(skill.nPattern.Length == 0)
+            if(skill.strPattern.Length == 0)
             {
                 return;
             }
-            if(skill.nPattern[nPattern].Contains("1"))
+            if(skill.strPattern[nPattern].Contains("1"))
             {
                 CreateItem(CALMENO.LineObj.eProjectile, CALMENO.Position.eLeft, sID, false, 5 + mon.fPow * 5);
             }
-            if(skill.nPattern[nPattern].Contains("2"))
+            if(skill.strPattern[nPattern].Contains("2"))
             {
                 CreateItem(CALMENO.LineObj.eProjectile, CALMENO.Position.eCenter, sID, false, 5 + mon.fPow * 5);
             }
-            if(skill.nPattern[nPattern].Contains("3"))
+            if(skill.strPattern[nPattern].Contains("3"))
             {
                 CreateItem(CALMENO.LineObj.eProjectile, CALMENO.Position.eRight, sID, false, 5 + mon.fPow * 5);
             }
@@ -2008,7 +2008,7 @@ public class PageBattle : UIMgr
 
         rhythmTool.audioSource.Pause();
         
-        Info.nLastStat = stat;
+        Info.statLast = stat;
 
         AddPage("PopupGameResult");
         

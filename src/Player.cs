@@ -16,18 +16,18 @@ public class Player : Unit
     public float fSkillMax;
 
     public Image imgAddFill;
-    private float _fSkillGuage;
+    private float _fSkillGauge;
     public float fSkillGauge
     {
         get
         {
-            return _fSkillGuage;
+            return _fSkillGauge;
         }
         set
         {
-            _fSkillGuage = value;
+            _fSkillGauge = value;
             if(_remain <= 0)
-                imgSkillFill.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 348 * Mathf.Clamp(_fSkillGuage / (fSkillMax == 0f? 1f : fSkillMax), 0f, 1f));
+                imgSkillFill.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 348 * Mathf.Clamp(_fSkillGauge / (fSkillMax == 0f? 1f : fSkillMax), 0f, 1f));
         }
     }
 

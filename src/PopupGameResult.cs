@@ -53,7 +53,7 @@ public class PopupGameResult : UIPage
 		int nScore = (int)((int)Info.nBattleScore * (1f + (int)Info.nLevel * 0.01f + fScoreFactor * 0.01f));
 		int nGold = (int)Info.nBattleGold;
 		int nExp = (int)Info.nBattleExp;
-		int nTPExp = (int)(Info.nBattleTPExp * (1f + fTPExpFactor * 0.01f));
+		int nTPExp = (int)(Info.fBattleTPExp * (1f + fTPExpFactor * 0.01f));
 
 
 		bool bChangeRecord = Info.save.nMaxGold < nGold;
@@ -66,7 +66,7 @@ public class PopupGameResult : UIPage
 		textGoldSub.text = string.Empty;
 		textExpSub.text = string.Empty;
 
-		textStage.text = "STAGE " + ((int)Info.nLastStat.nBoss + 1).ToString("00");
+		textStage.text = "STAGE " + ((int)Info.statLast.nBoss + 1).ToString("00");
 
 		imgChar.sprite = RSMgr.GetSprite(BData.GetUnit((short)Info.save.sEquipUnit).strSprite);
 
@@ -94,9 +94,9 @@ public class PopupGameResult : UIPage
 			textExpSub.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textExpSub.preferredWidth);
 		}
 
-		textCombo.text = Info.nLastStat.nMaxCombo.ToString("####0");
+		textCombo.text = Info.statLast.nMaxCombo.ToString("####0");
 		goComboSub.SetActive(Info.bNewRecordCombo);
-		textPerfect.text = Info.nLastStat.nAdj[(int)Adjust.ePerfect].ToString();
+		textPerfect.text = Info.statLast.nAdj[(int)Adjust.ePerfect].ToString();
 		goPerfectSub.SetActive(Info.bNewRecordPerfect);
 
 		textTPExp.text = nTPExp.ToString();
@@ -202,7 +202,7 @@ public class PopupGameResult : UIPage
 		int nChestIdx = 0;
 		int nRewardNum = 0;
 		
-		for(int i = Info.nLastStat.nBoss; i > 0; i--)
+		for(int i = Info.statLast.nBoss; i > 0; i--)
 		{
 			if (nChestIdx >= 3)
 				break;
@@ -210,16 +210,16 @@ public class PopupGameResult : UIPage
 			StageData stage = BData.GetStage((short)((int)Info.nDifficult * 100 + i + 1));
 
 			int nDropLv = UnityEngine.Random.Range(stage.nDropMin, stage.nDropMax);
-			int nGrade = 0;
+			int nRewardType = 0;
 			float fProb = UnityEngine.Random.Range(0f, 100f);
 			if (fProb < 1.0f)
-				nGrade = 1;
+				nRewardType = 1;
 			else if (fProb < 4f)
-				nGrade = 2;
+				nRewardType = 2;
 			else if (fProb < 54f)
-				nGrade = 3;
+				nRewardType = 3;
 			else
-				nGrade = 4;
+				nRewardType = 4;
 
 			int nEquipProb = UnityEngine.Random.Range(0, 10000);
 
@@ -227,7 +227,7 @@ public class PopupGameResult : UIPage
 			imgChest[nChestIdx].sprite = RSMgr.GetSprite(GetChestImage(nDropLv));
 			imgChestArrow[nChestIdx].enabled = true;
 
-			switch (nGrade)
+			switch (nRewardType)
 			{
 				case 1: // CASH
 					nRewardNum = 1 + UnityEngine.Random.Range(0, 1 + UnityEngine.Mathf.RoundToInt(2f * nDropLv / 99f));
@@ -353,6 +353,6 @@ public class PopupGameResult : UIPage
 			}
 		}
 
-		goRefresh.SetActive(bRefresh && (int)Info.nLastStat.nBoss > 0 && Info.CanAds() && !bRefreshed);
+		goRefresh.SetActive(bRefresh && (int)Info.statLast.nBoss > 0 && Info.CanAds() && !bRefreshed);
 	}
 }

@@ -80,7 +80,7 @@ namespace CALMENO
         public PatternType  eType;
 
         public int          nCool;
-        public string[]     nPattern;
+        public string[]     strPattern;
     }
 
     public class WaveData
