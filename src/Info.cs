@@ -263,7 +263,7 @@ public class Info : MonoBehaviour {
                 nTotalExp -= nNeed;
             }
         }
-        nLevel = (ObscuredInt)99;
+        nLevel = 99;
         return (int)nLevel;
     }
 
@@ -579,9 +579,8 @@ public class Info : MonoBehaviour {
         pData.bNew = true;
         pData.byGrade = byGrade;
         Equip eEquip = (Equip)UnityEngine.Random.Range(0, (int)Equip.eTrinket + 1);
-        pData.sID = (short)BData.GetEquip(eEquip, nLevel);
-        int nInc = 0;
-        nInc = byGrade == 3 ? 5 : byGrade == 2 ? 3 : byGrade == 1 ? 1 : 0;
+        pData.sID = BData.GetEquip(eEquip, nLevel);
+        int nInc = byGrade == 3 ? 5 : byGrade == 2 ? 3 : byGrade == 1 ? 1 : 0;
         pData.nItemLevel = (nLevel + nInc);
         List<Stat> listStat = GetAvailableStat(eEquip);
         switch (eEquip) {
@@ -695,10 +694,10 @@ public class Info : MonoBehaviour {
     #region Item Upgrade Gold/Cash
     
     public static int GetItemCashPrice(int nLevel) {
-        return (int)(9 + nLevel - 1);
+        return 9 + nLevel - 1;
     }
     public static int GetItem6CashPrice() {
-                return (int)(9 + (int)nLevel - 1) * 5 + 4;
+                return (9 + (int)nLevel - 1) * 5 + 4;
     }
 
     public static int GetItemGoldPrice(int i) {

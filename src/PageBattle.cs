@@ -585,7 +585,7 @@ public class PageBattle : UIMgr
         if(sPlayer == 6)
         {
             CALMENO.UnitData unit6 = BData.GetUnit(6);
-            nResult = (int)(nResult * (1 + (unit6.fSp2 + unit6.fSp2Grow * Info.GetPlayerUnit((short)6).nLevel) * nCombo * 0.001f));
+            nResult = (int)(nResult * (1 + (unit6.fSp2 + unit6.fSp2Grow * Info.GetPlayerUnit(6).nLevel) * nCombo * 0.001f));
             OnPlayerSkill(6, mon);
         }
 
@@ -1529,7 +1529,7 @@ public class PageBattle : UIMgr
         if(bCalcMove)
         {
             int nRand = UnityEngine.Random.Range(0,100);
-            player.DoNextTurn(nCombo, nPlayerSkill[(int)player.sID]);
+            player.DoNextTurn(nCombo, nPlayerSkill[player.sID]);
             if(bRangers[11] && nRand < 2 && nTurn > 30)
             {
                 bRangers[11] = false;

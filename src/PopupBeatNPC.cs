@@ -30,13 +30,13 @@ public class PopupBeatNPC : UIPage {
         sID = _sID;
         CALMENO.NPCData nd = BData.GetNPC(sID);
         textReward.text = nd.nReward.ToString();
-        textNPCScore.text = ((int)nd.nScore).ToString("N0");
+        textNPCScore.text = nd.nScore.ToString("N0");
         textYouScore.text = ((int)Info.save.nMaxScore).ToString("N0");
         textDiff.text = "▲" + (Info.save.nMaxScore - nd.nScore).ToString("N0");
         textNPCName.text = nd.strName;
         imgNPC.sprite = RSMgr.GetSprite(BData.GetUnit(nd.sCharID).strSprite);
 
-        imgYou.sprite = RSMgr.GetSprite(BData.GetUnit((short)(int)Info.save.sLastUnit).strSprite);
+        imgYou.sprite = RSMgr.GetSprite(BData.GetUnit((short)Info.save.sLastUnit).strSprite);
 
         LeanTween.cancel(imgNPC.gameObject);
         LeanTween.cancel(imgYou.gameObject);
@@ -67,7 +67,6 @@ public class PopupBeatNPC : UIPage {
     {
         base.Update();
         float fRate = PageMain.obj.rhythmTool.BeatTimer();
-        float focusRate = 1f - fRate;
         fRate *= fRate;
         imgYou.rectTransform.localScale = Vector3.one * (1f + (fRate * 0.15f));
 

@@ -60,7 +60,7 @@ public class PopupBlackMarket : UIPage {
 
     public void Purchase()
     {
-        if ((int)PageMain.obj.nCash < nPrice)
+        if (PageMain.obj.nCash < nPrice)
         {
             UIMgr.ShowCashShop();
             return;

@@ -85,8 +85,7 @@ public class PopupDaily : UIPage {
 
         Info.PlaySound("Archive");
 
-        CALMENO.SaveData sv = Info.save;
-        sv.nCash = (int)sv.nCash + ObscuredPrefs.GetInt("Daily" + nSlot.ToString() + "Reward", 0);
+        Info.save.nCash += ObscuredPrefs.GetInt("Daily" + nSlot.ToString() + "Reward", 0);
 
         ObscuredPrefs.SetInt("Daily" + nSlot.ToString() + "Complete", 1);
         SaveManager.Save();

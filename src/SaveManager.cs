@@ -36,8 +36,7 @@ public class SaveManager : MonoBehaviour {
 			file.Close ();
 		}
 
-		string strOld = "BeatFantasy";
-		strOld = "BeatFantasyFree";
+		string strOld = "BeatFantasyFree";
 		if (File.Exists (Application.persistentDataPath.Replace(strOld, "BeatFantasy") + "/FileName.dat")) {
 			BinaryFormatter bf = new BinaryFormatter ();	
 			using FileStream file = File.Open (Application.persistentDataPath.Replace(strOld, "BeatFantasy") + "/FileName.dat", FileMode.Open);

@@ -289,7 +289,7 @@ namespace CALMENO
         public ObscuredBool       bMusic = true;
         public ObscuredBool       bSound = true;
 
-        public ObscuredShort      sLang = (short)0;
+        public ObscuredShort      sLang = 0;
         public ObscuredBool       bLang = false;
 
         public ObscuredBool       bPreLoad = false;
