@@ -520,9 +520,9 @@ public class Info : MonoBehaviour {
         return data.fGrow * GetTrait(eID);
     }
     public static float[] GetTraitStat() {
-        float[] fArr = new float[37];
+        float[] fArr = new float[(int)Stat.eMax];
         TraitData data;
-        for (int i = 0; i < 30; ++i) {
+        for (int i = 0; i < (int)Trait.eMax; ++i) {
             data = BData.GetTrait((Trait)i);
             if (data.eStat == CALMENO.Stat.eNone) continue;
             fArr[(int)data.eStat] += data.fGrow * GetTrait((Trait)i);
@@ -537,7 +537,7 @@ public class Info : MonoBehaviour {
     #region Item
     public static float[] GetStatEquip(long uid) { return GetStatEquip( GetPlayerItem(uid)); }
     public static float[] GetStatEquip(PlayerEquipData mData) {
-        float[] fArr = new float[37];
+        float[] fArr = new float[(int)Stat.eMax];
         if (mData == null) return fArr;
         for (int i = 0; i < 4; ++i) {
             if ((int)mData.eStat[i] < 0) continue;
@@ -580,7 +580,7 @@ public class Info : MonoBehaviour {
         pData.byGrade = byGrade;
         Equip eEquip = (Equip)UnityEngine.Random.Range(0, (int)Equip.eTrinket + 1);
         pData.sID = BData.GetEquip(eEquip, nLevel);
-        int nInc = byGrade == 3 ? 5 : byGrade == 2 ? 3 : byGrade == 1 ? 1 : 0;
+        int nInc = byGrade == (int)ItemGrade.S ? 5 : byGrade == (int)ItemGrade.A ? 3 : byGrade == (int)ItemGrade.B ? 1 : 0;
         pData.nItemLevel = (nLevel + nInc);
         List<Stat> listStat = GetAvailableStat(eEquip);
         switch (eEquip) {

@@ -111,8 +111,8 @@ public class LineObject : MonoBehaviour
 		{
 			switch (sID)
 			{
-			case 7 :
-			case 6 :
+			case (short)CALMENO.Special.eGold :
+			case (short)CALMENO.Special.eSilver :
 			nSort = (int)fDist;
 			break;
 			}

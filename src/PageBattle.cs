@@ -45,11 +45,11 @@ public class PageBattle : UIMgr
     public CameraShake shake;
 
     [HideInInspector]
-    public ObscuredFloat[] fSpecial = new ObscuredFloat[5];
+    public ObscuredFloat[] fSpecial = new ObscuredFloat[(int)CALMENO.Special.eMax];
     [HideInInspector]
     public ObscuredInt[] nPlayerSkill = new ObscuredInt[18];
     [HideInInspector]
-    ObscuredInt[] nPetSkill = new ObscuredInt[18];
+    ObscuredInt[] nPetSkill = new ObscuredInt[(int)CALMENO.PetSkill.eMax];
     ObscuredBool[] bRangers = new ObscuredBool[18];
     string strPlaySound = string.Empty;
 
@@ -271,9 +271,9 @@ public class PageBattle : UIMgr
 
         float fBadPenalty = BData.GetTrait(CALMENO.Trait.eBadPenalty).fGrow * Info.GetTrait(CALMENO.Trait.eBadPenalty) * 0.01f;
         Info.fAdjDmg.CopyTo(fAdjDmg, 0);
-        fAdjDmg[1] += fBadPenalty;
+        fAdjDmg[(int)CALMENO.Adjust.eBad] += fBadPenalty;
         Info.fAdjScore.CopyTo(fAdjScore, 0);
-        fAdjScore[1] += fBadPenalty;
+        fAdjScore[(int)CALMENO.Adjust.eBad] += fBadPenalty;
 
         imgRangersChar.rectTransform.anchoredPosition = new Vector2(Screen.width + 480, 0);
         imgRangersPanel.rectTransform.localScale = new Vector3(1, 0, 1);
@@ -295,17 +295,17 @@ public class PageBattle : UIMgr
         player.SetPlayer((short)Info.save.sEquipUnit);
         pet.SetPet((short)Info.save.sEquipPet);
 
-        Info.bItemDuration = Info.save.nStartItem[4] > 0;
+        Info.bItemDuration = Info.save.nStartItem[(int)CALMENO.StartItem.eItemDuration] > 0;
         if (Info.bItemDuration)
-            Info.save.nStartItem[4]--;
+            Info.save.nStartItem[(int)CALMENO.StartItem.eItemDuration]--;
 
-        Info.bDoubleExp = Info.save.nStartItem[5] > 0;
+        Info.bDoubleExp = Info.save.nStartItem[(int)CALMENO.StartItem.eExpDouble] > 0;
         if (Info.bDoubleExp)
-            Info.save.nStartItem[5]--;
+            Info.save.nStartItem[(int)CALMENO.StartItem.eExpDouble]--;
 
-        if (Info.save.nStartItem[6] > 0)
+        if (Info.save.nStartItem[(int)CALMENO.StartItem.eStartCharge] > 0)
         {
-            Info.save.nStartItem[6]--;
+            Info.save.nStartItem[(int)CALMENO.StartItem.eStartCharge]--;
             SetSpecial(CALMENO.Special.eCharge, 20f);
             SetSpecial(CALMENO.Special.eInvincible, 20f);
         }
@@ -327,14 +327,14 @@ public class PageBattle : UIMgr
             nPetSkill[i] = 0;
         }
 
-        nPrevent = (int)player.fStat[30];
+        nPrevent = (int)player.fStat[(int)CALMENO.Stat.ePreventC];
 
         if(Info.GetStartItem(CALMENO.StartItem.eRandom) > 0)
             player.fStat[(int)Info.eRandBoost] += Info.nRandBoost;
-        Info.save.nStartItem[8] = 0;
+        Info.save.nStartItem[(int)CALMENO.StartItem.eRandom] = 0;
         SaveManager.Save();
 
-        nCombo = (int)player.fStat[31];
+        nCombo = (int)player.fStat[(int)CALMENO.Stat.eStartC];
 
         if (Info.GetTrait(CALMENO.Trait.eRangers) == 0)
         {
@@ -581,7 +581,7 @@ public class PageBattle : UIMgr
 
         psGold[(int)mon.ePos].Play();
         
-        int nResult = (int)(mon.fMaxHP * (mon.fPow + 1) * (1f + player.fStat[28] * 0.01f));
+        int nResult = (int)(mon.fMaxHP * (mon.fPow + 1) * (1f + player.fStat[(int)CALMENO.Stat.eKScore] * 0.01f));
         if(sPlayer == 6)
         {
             CALMENO.UnitData unit6 = BData.GetUnit(6);
@@ -605,7 +605,7 @@ public class PageBattle : UIMgr
         }
 
         AddScore(nResult);
-        nGold += (BData.GetMonster(mon.sID).nGold + (int)player.fStat[15]);
+        nGold += (BData.GetMonster(mon.sID).nGold + (int)player.fStat[(int)CALMENO.Stat.eKillGold]);
 
         mon.gameObject.SetActive(false);
 
@@ -617,7 +617,7 @@ public class PageBattle : UIMgr
         {
             stat.nBoss++;
             RefreshStage((short)(sStage + 1));
-            CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eCenter, 0, false);
+            CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eCenter, (short)CALMENO.Special.eRecovery, false);
         }
         else
             stat.nMon++;
@@ -787,7 +787,7 @@ public class PageBattle : UIMgr
         rtButton[0].localScale = rtButton[1].localScale = rtButton[2].localScale = rtButton[3].localScale = new Vector3(1 + x, 1 + x, 1);
         player.rtChar.localScale = new Vector3(1 + x, 1 + x, 1);
 
-        fFloor += x * (fSpecial[1] > 0 ? 3 : 1);
+        fFloor += x * (fSpecial[(int)CALMENO.Special.eCharge] > 0 ? 3 : 1);
         if(focused == this)
         {
 		    UpdateFloor(fFloor);
@@ -820,7 +820,7 @@ public class PageBattle : UIMgr
 
         if (nAct >= 1 && nAct <= 4)     psBtnPush[nAct - 1].Play();
 
-        float fPow = 1 + player.fStat[20] * 0.01f;
+        float fPow = 1 + player.fStat[(int)CALMENO.Stat.eTiming] * 0.01f;
         fPow += fFever * 0.1f;
 
 		for (int i = 0; i < listNote.Count; ++i)
@@ -904,7 +904,7 @@ public class PageBattle : UIMgr
 		{
 			eAdj = CALMENO.Adjust.ePerfect;
 		}
-        nMaxPerfect = stat.nAdj[4];
+        nMaxPerfect = stat.nAdj[(int)CALMENO.Adjust.ePerfect];
         if (nMaxPerfect > stat.nMaxPerfect)
             stat.nMaxPerfect = nMaxPerfect;
 
@@ -970,7 +970,7 @@ public class PageBattle : UIMgr
                     }
 
                     float damage = GetDamage(eAdj, Target.bBoss);
-					float fCri = player.fStat[7];
+					float fCri = player.fStat[(int)CALMENO.Stat.eCrRate];
                     if(pet.skill == CALMENO.PetSkill.eComboCri)
                     {
                         fCri += Mathf.Min(nCombo * 0.1f, pet.nPower);
@@ -984,7 +984,7 @@ public class PageBattle : UIMgr
                     }
                     if(bCri)
 					{
-						damage *= 1f + player.fStat[8] * 0.01f;
+						damage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                         if(pet.skill == CALMENO.PetSkill.eCriCombo && UnityEngine.Random.Range(0, 100) < pet.nPower)
                         {
                             AddCombo(10, true);
@@ -1073,17 +1073,17 @@ public class PageBattle : UIMgr
 
     float GetDamage(CALMENO.Adjust _adj, bool bBoss)
     {
-        float fDmg = player.fStat[0];
-        fDmg += sStageFactor * 0.5f * player.fStat[3];
-        fDmg += player.fStat[1] * fAdjDmg[(int)_adj];
-        fDmg += (player.fStat[2] + 1) * nCombo * 0.005f;
+        float fDmg = player.fStat[(int)CALMENO.Stat.eBAtk];
+        fDmg += sStageFactor * 0.5f * player.fStat[(int)CALMENO.Stat.eSAtk];
+        fDmg += player.fStat[(int)CALMENO.Stat.eRAtk] * fAdjDmg[(int)_adj];
+        fDmg += (player.fStat[(int)CALMENO.Stat.eCAtk] + 1) * nCombo * 0.005f;
         if (fFever > 0)
         {
             fDmg *= fFever;
         }
 
         if (player.sID == 12 && nPlayerSkill[12] > 0)   fDmg *= 3;
-		fDmg += bBoss ? 1 + Info.save.nStartItem[2] : 0;
+		fDmg += bBoss ? 1 + Info.save.nStartItem[(int)CALMENO.StartItem.eAtk] : 0;
 
         return fDmg;
     }
@@ -1101,7 +1101,7 @@ public class PageBattle : UIMgr
                 PopupTutorial.obj.SetPhase(3, 3);
                 rhythmTool.audioSource.Pause();
             }
-            float fDash = player.fStat[9] * (CheckSpecial(CALMENO.Special.eCharge) ? 3 : 1) * fAdjDmg[(int)eAdj];
+            float fDash = player.fStat[(int)CALMENO.Stat.eDashDmg] * (CheckSpecial(CALMENO.Special.eCharge) ? 3 : 1) * fAdjDmg[(int)eAdj];
             if (fDash > 0)
             {
                 MonsterDamage(mon, fDash);
@@ -1158,7 +1158,7 @@ public class PageBattle : UIMgr
                         break;
                 }
 
-                if(obj.sID != 6 && obj.sID != 7)    ShowSpecial((CALMENO.Special)obj.sID);
+                if(obj.sID != (short)CALMENO.Special.eSilver && obj.sID != (short)CALMENO.Special.eGold)    ShowSpecial((CALMENO.Special)obj.sID);
 				psGet[(int)obj.ePos].Play();
 			}
 			stat.nSpecial++;
@@ -1167,7 +1167,7 @@ public class PageBattle : UIMgr
 		case CALMENO.LineObj.eProjectile:
 			if (obj.ePos == player.ePos && !CheckSpecial(CALMENO.Special.eCharge))
 			{
-                if (UnityEngine.Random.Range(0, 100) > player.fStat[10] && !CheckSpecial(CALMENO.Special.eInvincible))
+                if (UnityEngine.Random.Range(0, 100) > player.fStat[(int)CALMENO.Stat.eEvade] && !CheckSpecial(CALMENO.Special.eInvincible))
                 {
                     psProj[(int)obj.ePos].Play();
                     PlaySound("Explode");
@@ -1282,10 +1282,10 @@ public class PageBattle : UIMgr
 
                 float damage = GetDamage(CALMENO.Adjust.eGreat, listMonster[i].bBoss);
                 damage *= (unit17.fSp2 + unit17.fSp2Grow * nLevel) * 0.01f;
-                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate];
                 if(bCri)
                 {
-                    damage *= 1f + player.fStat[8] * 0.01f;
+                    damage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                 }
                 psThunder[(int)listMonster[i].ePos].transform.localScale = listMonster[i].transform.localScale;
                 psThunder[(int)listMonster[i].ePos].transform.localPosition = listMonster[i].transform.localPosition - new Vector3(0, 256 * listMonster[i].transform.localScale.y, 0);
@@ -1305,7 +1305,7 @@ public class PageBattle : UIMgr
         {
             fMove2 *= 2;
         }
-        fMove2 *= 1f + player.fStat[18] * 0.01f;
+        fMove2 *= 1f + player.fStat[(int)CALMENO.Stat.eSpeed] * 0.01f;
 
         if (bCalcMove)
         {
@@ -1394,7 +1394,7 @@ public class PageBattle : UIMgr
                 {
                     nPetSkill[i]--;
 
-                    if(i == 16 && nPetSkill[i] <= 0)
+                    if(i == (int)CALMENO.PetSkill.eWaterShield && nPetSkill[i] <= 0)
                     {
                         psWaterShield.Stop();
                     }
@@ -1428,7 +1428,7 @@ public class PageBattle : UIMgr
             }
         }
 
-        bool bAddCombo = (int)eAdj >= 2;
+        bool bAddCombo = eAdj >= CALMENO.Adjust.eGood;
 
         float fMul = 1;
         if(bDefSc)
@@ -1486,20 +1486,20 @@ public class PageBattle : UIMgr
         if (nCombo > stat.nMaxCombo)
             stat.nMaxCombo = nCombo;
 
-        int nResult = (int)((Info.save.nStartItem[1] * 5 + 50 + player.fStat[22]) * fAdjScore[(int)eAdj]);
+        int nResult = (int)((Info.save.nStartItem[(int)CALMENO.StartItem.eRhythm] * 5 + 50 + player.fStat[(int)CALMENO.Stat.eRScore]) * fAdjScore[(int)eAdj]);
         if(player.sID == 7)
         {
             CALMENO.UnitData unit7 = BData.GetUnit(7);
             int nLevel = Info.GetPlayerUnit(7).nLevel;
             nResult = (int)(nResult * (1 + (1 - player.fHP / player.fMaxHP) * (unit7.fSp1 + unit7.fSp1Grow * nLevel) * 0.01f));
         }
-        nResult += eAdj == CALMENO.Adjust.ePerfect ? (int)player.fStat[27] : 0;
-        if (UnityEngine.Random.Range(0, 100) < player.fStat[7] && Info.GetTrait(CALMENO.Trait.eCrScore) > 0)
+        nResult += eAdj == CALMENO.Adjust.ePerfect ? (int)player.fStat[(int)CALMENO.Stat.ePScore] : 0;
+        if (UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate] && Info.GetTrait(CALMENO.Trait.eCrScore) > 0)
         {
-            nResult = (int)(nResult * (1f + player.fStat[8] * 0.01f));
+            nResult = (int)(nResult * (1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f));
         }
-        nResult += (int)(bAddCombo ? nCombo * 0.01f * (5 + player.fStat[23]) : 0);
-        nResult += bDef && bDefSc ? (int)player.fStat[26] : 0;
+        nResult += (int)(bAddCombo ? nCombo * 0.01f * (5 + player.fStat[(int)CALMENO.Stat.eCScore]) : 0);
+        nResult += bDef && bDefSc ? (int)player.fStat[(int)CALMENO.Stat.eDScore] : 0;
 
         if(CheckSpecial(CALMENO.Special.eCharge))    fMul *= 3;
         if(fMul != 0 && bGold)  fMul += 9;
@@ -1563,7 +1563,7 @@ public class PageBattle : UIMgr
 	{
         if (nPrevent <= 0)
         {
-            nCombo = (int)(nCombo * player.fStat[34] * 0.01f);
+            nCombo = (int)(nCombo * player.fStat[(int)CALMENO.Stat.eCLossRate] * 0.01f);
         }
         else
         {
@@ -1729,11 +1729,11 @@ public class PageBattle : UIMgr
 			return;
 
         bool bSpecial = ((eAdj == CALMENO.Adjust.ePerfect || 
-            UnityEngine.Random.Range(0, 100) < player.fStat[32] * fAdjDmg[(int)eAdj]) && bDef);
+            UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eGCounter] * fAdjDmg[(int)eAdj]) && bDef);
         
         if (!bDef)
         {
-            if (UnityEngine.Random.Range(0, 100) > player.fStat[11] && !CheckSpecial(CALMENO.Special.eInvincible))
+            if (UnityEngine.Random.Range(0, 100) > player.fStat[(int)CALMENO.Stat.eBlock] && !CheckSpecial(CALMENO.Special.eInvincible))
             {
                 if(bRangers[8] && (eAct == CALMENO.Action.eLeft || eAct == CALMENO.Action.eRight))
                 {
@@ -1767,7 +1767,7 @@ public class PageBattle : UIMgr
         else if (bSpecial)
         {
             ShowAlarm(BData.GetString("UI0075"));
-            MonsterDamage(mon, GetDamage(eAdj, mon.bBoss) * (1 + player.fStat[33] * 0.01f));
+            MonsterDamage(mon, GetDamage(eAdj, mon.bBoss) * (1 + player.fStat[(int)CALMENO.Stat.eCounterDmg] * 0.01f));
         }
     }
 
@@ -1838,8 +1838,8 @@ public class PageBattle : UIMgr
             list[i].SetProjectile(listProjDanger.Contains(i));
             list[i].SetSpecial(dicSpecial.ContainsKey(i) ? dicSpecial[i] : (short)-1, dicWay.ContainsKey(i) ? dicWay[i] : 0);
             list[i].bConfuse = bConfuse;
-            list[i].bAttack = i > (int)(fSpecial[2]-1) ? listAtkDanger.Contains(i) : false;
-            list[i].bCounter = i > (int)(fSpecial[2]-1) ? listDefDanger.Contains(i) : false;
+            list[i].bAttack = i > (int)(fSpecial[(int)CALMENO.Special.eInvincible]-1) ? listAtkDanger.Contains(i) : false;
+            list[i].bCounter = i > (int)(fSpecial[(int)CALMENO.Special.eInvincible]-1) ? listDefDanger.Contains(i) : false;
         }
 
         for(int i = 0; i < list.Count; ++i)
@@ -1878,7 +1878,7 @@ public class PageBattle : UIMgr
 
         if(fDmg < 0)
         {
-            fDmg *= 1 + player.fStat[13] * 0.01f;
+            fDmg *= 1 + player.fStat[(int)CALMENO.Stat.eHeal] * 0.01f;
             player.psHeal.Play();
             imgAura[0].color = imgAura[1].color = Color.green;
             LeanTween.cancel(imgAura[0].gameObject);
@@ -1886,16 +1886,16 @@ public class PageBattle : UIMgr
             LeanTween.alpha(imgAura[0].rectTransform, 0, 0.2f);
             LeanTween.alpha(imgAura[1].rectTransform, 0, 0.2f);
             player.SetDamage(fDmg, true);
-            AddScore((int)player.fStat[24], true);
+            AddScore((int)player.fStat[(int)CALMENO.Stat.eHScore], true);
         }
         else if(!CheckSpecial(CALMENO.Special.eInvincible))
         {
             if(player.fHP < 0)
                 return;
 
-            if(nPetSkill[16] > 0)
+            if(nPetSkill[(int)CALMENO.PetSkill.eWaterShield] > 0)
             {
-                nPetSkill[16] = 0;
+                nPetSkill[(int)CALMENO.PetSkill.eWaterShield] = 0;
                 psWaterShield.Stop();
                 PlaySound("ParryGood0" + UnityEngine.Random.Range(1, 4));
                 player.psGuard.Play();
@@ -1908,9 +1908,9 @@ public class PageBattle : UIMgr
             LeanTween.cancel(imgAura[1].gameObject);
             LeanTween.alpha(imgAura[0].rectTransform, 0, 0.2f);
             LeanTween.alpha(imgAura[1].rectTransform, 0, 0.2f);
-            fDmg *= Mathf.Max(0, 1 - player.fStat[4] * 0.01f);
-            fDmg *= Mathf.Max(0, 1 - player.fStat[5] * 0.01f * fAdjDmg[(int)eAdj]);
-            fDmg *= Mathf.Max(0, 1 - player.fStat[6] * 0.01f * (1 + 0.01f * nCombo));
+            fDmg *= Mathf.Max(0, 1 - player.fStat[(int)CALMENO.Stat.eBDef] * 0.01f);
+            fDmg *= Mathf.Max(0, 1 - player.fStat[(int)CALMENO.Stat.eRDef] * 0.01f * fAdjDmg[(int)eAdj]);
+            fDmg *= Mathf.Max(0, 1 - player.fStat[(int)CALMENO.Stat.eCDef] * 0.01f * (1 + 0.01f * nCombo));
             InitCombo ();
             player.SetDamage(fDmg, true);
         }
@@ -1955,11 +1955,11 @@ public class PageBattle : UIMgr
         fDmg = BData.GetStage(sStage).fRetain * fDmg;
         fDmg += nBattle * 0.1f;
         
-        if (player.sID == 7 || nPetSkill[16] > 0)
+        if (player.sID == 7 || nPetSkill[(int)CALMENO.PetSkill.eWaterShield] > 0)
             fDmg = 0;
 
 		fDmg += nInfi * 0.1f;
-        player.SetDamage(fDmg * Mathf.Max(0, 1 - player.fStat[19] * 0.01f), false, false);
+        player.SetDamage(fDmg * Mathf.Max(0, 1 - player.fStat[(int)CALMENO.Stat.eRetain] * 0.01f), false, false);
     }
 
 	void UpdateFloor(float val)
@@ -1999,11 +1999,11 @@ public class PageBattle : UIMgr
                 listNote[i].gameObject.SetActive(false);
         }
 
-        Info.nBattleGold = (int)(Info.nBattleGold * (1f + player.fStat[14] * 0.01f));
+        Info.nBattleGold = (int)(Info.nBattleGold * (1f + player.fStat[(int)CALMENO.Stat.eGold] * 0.01f));
 
         stat.nGold += Info.nBattleGold;
         Info.save.stat = Info.save.stat + stat;
-        Info.nBattleExp = (int)(Info.nBattleExp * (1f + player.fStat[16] * 0.01f + (Info.bDoubleExp ? 1 : 0))); 
+        Info.nBattleExp = (int)(Info.nBattleExp * (1f + player.fStat[(int)CALMENO.Stat.eExp] * 0.01f + (Info.bDoubleExp ? 1 : 0))); 
         initialized = false;
 
         rhythmTool.audioSource.Pause();
@@ -2126,10 +2126,10 @@ public class PageBattle : UIMgr
                         continue;
 
                     fDamage = GetDamage(eAdj, listMonster[i].bBoss);
-                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate];
                     if (bCri)
                     {
-                        fDamage *= 1f + player.fStat[8] * 0.01f;
+                        fDamage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                     }
                     MonsterDamage(listMonster[i], fDamage, bCri);
                     PlaySound("SlashCool0" + UnityEngine.Random.Range(2, 4));
@@ -2158,10 +2158,10 @@ public class PageBattle : UIMgr
                         continue;
 
                     fDamage = GetDamage(eAdj, listMonster[i].bBoss);
-                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate];
                     if (bCri)
                     {
-                        fDamage *= 1f + player.fStat[8] * 0.01f;
+                        fDamage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                     }
                     fDamage *= (unit.fSp1 + unit.fSp1Grow * nLevel) * 0.01f;
                     MonsterDamage(listMonster[i], fDamage, bCri);
@@ -2231,10 +2231,10 @@ public class PageBattle : UIMgr
                         continue;
 
                     fDamage = GetDamage(eAdj, listMonster[i].bBoss);
-                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                    bCri = UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate];
                     if (bCri)
                     {
-                        fDamage *= 1f + player.fStat[8] * 0.01f;
+                        fDamage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                     }
                     MonsterDamage(listMonster[i], fDamage * 3, bCri);
                     psExplode[(int)listMonster[i].ePos].transform.localPosition = listMonster[i].transform.localPosition;
@@ -2249,7 +2249,7 @@ public class PageBattle : UIMgr
             case 16:
                 ShowAlarm(BData.GetString("UI0073"));
                 psWater.Play();
-                CreateItem(CALMENO.LineObj.eLineItem, player.ePos, 8, false);
+                CreateItem(CALMENO.LineObj.eLineItem, player.ePos, (short)CALMENO.Special.eBubble, false);
                 break;
             case 17:
                 ShowAlarm(BData.GetString("UI0074"));
@@ -2289,7 +2289,7 @@ public class PageBattle : UIMgr
                 if(UnityEngine.Random.Range(0, 100) < pet.nPower)
                     return false;
 
-                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[7];
+                bCri = UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate];
                 float fDamage;
                 for(int i = 0; i < listMonster.Length; ++i)
                 {
@@ -2301,37 +2301,37 @@ public class PageBattle : UIMgr
 
                     fDamage = GetDamage(eAdj, listMonster[i].bBoss);
                     if(bCri)
-                        fDamage *= 1f + player.fStat[8] * 0.01f;
+                        fDamage *= 1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f;
                     MonsterDamage(listMonster[i], fDamage, bCri);
                     psExplode[(int)listMonster[i].ePos].transform.localPosition = listMonster[i].transform.localPosition;
                     psExplode[(int)listMonster[i].ePos].Play();
                 }
                 break;
             case CALMENO.PetSkill.eSilver:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 6, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eSilver, false);
                 break;
             case CALMENO.PetSkill.eInvincible:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 2, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eInvincible, false);
                 break;
             case CALMENO.PetSkill.eCharge:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 1, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eCharge, false);
                 break;
             case CALMENO.PetSkill.eHealth:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 0, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eRecovery, false);
                 break;
             case CALMENO.PetSkill.ePerfect:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 3, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.ePerfectAll, false);
                 break;
             case CALMENO.PetSkill.eGold:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 7, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eGold, false);
                 break;
             case CALMENO.PetSkill.eGoldWave:
-                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eLeft, 7, false);
-                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eCenter, 7, false);
-                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eRight, 7, false);
+                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eLeft, (short)CALMENO.Special.eGold, false);
+                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eCenter, (short)CALMENO.Special.eGold, false);
+                CreateItem(CALMENO.LineObj.eLineItem, CALMENO.Position.eRight, (short)CALMENO.Special.eGold, false);
                 break;
             case CALMENO.PetSkill.eBubble:
-                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), 8, false);
+                CreateItem(CALMENO.LineObj.eLineItem, (CALMENO.Position)UnityEngine.Random.Range(0, 3), (short)CALMENO.Special.eBubble, false);
                 break;
             case CALMENO.PetSkill.eScoreToCoin:
             {
@@ -2350,7 +2350,7 @@ public class PageBattle : UIMgr
             }
                 break;
             case CALMENO.PetSkill.eWaterShield:
-                nPetSkill[16] = pet.nPower;
+                nPetSkill[(int)CALMENO.PetSkill.eWaterShield] = pet.nPower;
                 psWaterShield.Play();
                 break;
             case CALMENO.PetSkill.eShinyDrain:
@@ -2393,13 +2393,13 @@ public class PageBattle : UIMgr
         int nComboResult = _combo;
         if (bMul)
         {
-            nComboResult = (UnityEngine.Random.Range(0, 100) < player.fStat[17] ? 2 : 1) * (bGold ? 10 : 1) * (int)fFever;
+            nComboResult = (UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eACombo] ? 2 : 1) * (bGold ? 10 : 1) * (int)fFever;
             nComboResult *= _combo;
-            if(nPetSkill[16] > 0)
+            if(nPetSkill[(int)CALMENO.PetSkill.eWaterShield] > 0)
                 nComboResult *= 3;
-            if (UnityEngine.Random.Range(0, 100) < player.fStat[7] && Info.GetTrait(CALMENO.Trait.eCrCombo) > 0)
+            if (UnityEngine.Random.Range(0, 100) < player.fStat[(int)CALMENO.Stat.eCrRate] && Info.GetTrait(CALMENO.Trait.eCrCombo) > 0)
             {
-                nComboResult = (int)(nComboResult * (1f + player.fStat[8] * 0.01f));
+                nComboResult = (int)(nComboResult * (1f + player.fStat[(int)CALMENO.Stat.eCrDmg] * 0.01f));
             }
         }
         nCombo += nComboResult;
@@ -2412,7 +2412,7 @@ public class PageBattle : UIMgr
         UserDamage((bSpecial ? -150 : -100) - Info.GetTrait(CALMENO.Trait.eReviveHP));
 
         if(!bSpecial)
-            Info.save.nStartItem[7] = Mathf.Max(0, Info.save.nStartItem[7]-1);
+            Info.save.nStartItem[(int)CALMENO.StartItem.eRevive] = Mathf.Max(0, Info.save.nStartItem[(int)CALMENO.StartItem.eRevive]-1);
 
         for(int i = 0; i < listNote.Count; ++i)
         {

@@ -77,11 +77,11 @@ public class Player : Unit
         List<float[]> listEquipStat = new List<float[]>();
 
         int nLevel = Info.GetPlayerUnit(sID).nLevel;
-        fStat[(int)CALMENO.Stat.eMaxHP] = (nLevel * ud.nGrowHP) + ud.nMaxHP + (Info.save.nStartItem[0] + 1) * 5;
+        fStat[(int)CALMENO.Stat.eMaxHP] = (nLevel * ud.nGrowHP) + ud.nMaxHP + (Info.save.nStartItem[(int)CALMENO.StartItem.eHealth] + 1) * 5;
 
-        if(Info.save.nStartItem[3] > 0)
+        if(Info.save.nStartItem[(int)CALMENO.StartItem.eMoreHealth] > 0)
         {
-            Info.save.nStartItem[3]--;
+            Info.save.nStartItem[(int)CALMENO.StartItem.eMoreHealth]--;
             fStat[(int)CALMENO.Stat.eMaxHP] += 30;
             fTempHP = 30f;
         }
@@ -285,7 +285,7 @@ public class Player : Unit
         }
         else
         {
-            if (ePos != 0)
+            if (ePos != CALMENO.Position.eLeft)
                 ePos--;
         }
         MoveTo(ePos);

@@ -36,7 +36,7 @@ public class PopupBlackMarket : UIPage {
 
     public void CreateNewItem()
     {
-        eData = Info.CreateRandomItem(Mathf.Min(Random.Range((int)Info.nLevel + 12, (int)Info.nLevel + 18), 99), 3);
+        eData = Info.CreateRandomItem(Mathf.Min(Random.Range((int)Info.nLevel + 12, (int)Info.nLevel + 18), 99), (byte)CALMENO.ItemGrade.S);
 
         imgItemSprite.sprite = RSMgr.GetSprite(BData.GetEquip(eData.sID).strSprite);
         textItemName.text = BData.GetString(BData.GetEquip(eData.sID).strName);

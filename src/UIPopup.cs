@@ -355,11 +355,11 @@ public class PopupPetSummon : UIPage {
 		imgPet[1].rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 512);
 		imgPet[0].rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 512);
 		imgPet[1].rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 512);
-		string strClass = (byte)pData.byGrade == 3 ? "S" : (byte)pData.byGrade == 2 ? "A" : (byte)pData.byGrade == 1 ? "B" : "C";
+		string strClass = (byte)pData.byGrade == (int)CALMENO.ItemGrade.S ? "S" : (byte)pData.byGrade == (int)CALMENO.ItemGrade.A ? "A" : (byte)pData.byGrade == (int)CALMENO.ItemGrade.B ? "B" : "C";
 		textGet.text = BData.GetString ("UI0086").Replace("[Class]", strClass).Replace("[Name]", BData.GetString (data.strName));
 		imgPet[0].sprite = imgPet[1].sprite = RSMgr.GetSprite (data.strSprite);
 		textClass.text = strClass;
-		imgClass.color = (byte)pData.byGrade == 3 ? Color.cyan : (byte)pData.byGrade == 2 ? new Color(0.12f,1f,0) : (byte)pData.byGrade == 1 ? new Color(0.6f,0,1f) : new Color(0.4f,0.4f,0.4f);
+		imgClass.color = (byte)pData.byGrade == (int)CALMENO.ItemGrade.S ? Color.cyan : (byte)pData.byGrade == (int)CALMENO.ItemGrade.A ? new Color(0.12f,1f,0) : (byte)pData.byGrade == (int)CALMENO.ItemGrade.B ? new Color(0.6f,0,1f) : new Color(0.4f,0.4f,0.4f);
 		textMore.transform.parent.gameObject.SetActive(Info.listItemGet.Count-1>0);
 		textMore.text = "+" + (Info.listItemGet.Count-1).ToString();
 
