@@ -132,12 +132,12 @@ public class GPGSMgr : MonoBehaviour
 		}
 
 		//MaxScore
-        Social.ReportScore((int)Info.save.nMaxScore, "LEADERBOARD_ID_MAX_SCORE", (bool obj) => { });
+        Social.ReportScore((int)Info.save.nMaxScore, "LEADERBOARD_ID_MAX_SCORE", (bool success) => { });
 		//MaxCombo
-        Social.ReportScore((int)Info.save.stat.nMaxCombo, "LEADERBOARD_ID_MAX_COMBO", (bool obj) => { });
+        Social.ReportScore((int)Info.save.stat.nMaxCombo, "LEADERBOARD_ID_MAX_COMBO", (bool success) => { });
 		//MaxPerfect
-        Social.ReportScore((int)Info.save.stat.nMaxPerfect, "LEADERBOARD_ID_MAX_PERFECT", (bool obj) => { });
+        Social.ReportScore((int)Info.save.stat.nMaxPerfect, "LEADERBOARD_ID_MAX_PERFECT", (bool success) => { });
 		//MaxGold
-        Social.ReportScore((int)Info.save.nMaxGold, "LEADERBOARD_ID_MAX_GOLD", (bool obj) => { });
+        Social.ReportScore((int)Info.save.nMaxGold, "LEADERBOARD_ID_MAX_GOLD", (bool success) => { });
 	}
 }

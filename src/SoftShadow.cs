@@ -49,24 +49,24 @@ public class SoftShadow : UnityEngine.UI.Shadow
         var verts = new System.Collections.Generic.List<UIVertex>();
         vh.GetUIVertexStream(verts);
 
-        // Taken before any shadow is added; the shadow vertex count later is haunters.Count minus
+        // Taken before any shadow is added; the shadow vertex count later is shadowVerts.Count minus
         // this.
-        int endOfAudience = verts.Count; //where does our text start?
+        int orgSize = verts.Count;
 
         //the following determines which characters get a shadow.
 
         Text text = GetComponent<Text>();
         
-        System.Collections.Generic.List<UIVertex> haunters = new System.Collections.Generic.List<UIVertex>();
+        System.Collections.Generic.List<UIVertex> shadowVerts;
 
         // With this on, only a copy of the last six vertices per visible character is shadowed, so
         // hidden characters get none and verts is left as it is.
         if (onlyInitialCharactersDropShadow)
-            haunters = verts.GetRange(endOfAudience - (text.cachedTextGenerator.characterCountVisible *6),
+            shadowVerts = verts.GetRange(orgSize - (text.cachedTextGenerator.characterCountVisible *6),
                                     (text.cachedTextGenerator.characterCountVisible *6)); // six vertices per visible character.
 
         else
-            haunters = verts;
+            shadowVerts = verts;
 
         // Alpha is quartered, e.g. 0.8 becomes 0.2, because nine layers overlap.
         Color softColor = effectColor;
@@ -77,10 +77,10 @@ public class SoftShadow : UnityEngine.UI.Shadow
 		softColor.a /= 4;
 
         int start = 0;
-        int end = haunters.Count;
+        int end = shadowVerts.Count;
         
         //base shadow at the effect distance.
-	   	ApplyShadowZeroAlloc(haunters, softColor, start, haunters.Count, effectDistance.x, effectDistance.y);
+	   	ApplyShadowZeroAlloc(shadowVerts, softColor, start, shadowVerts.Count, effectDistance.x, effectDistance.y);
 
 
 
@@ -97,10 +97,10 @@ public class SoftShadow : UnityEngine.UI.Shadow
 	                // The shadow just made stays in place; move on to the untouched copies that
 	                // pass appended.
 	                start = end;
-	                end = haunters.Count;
+	                end = shadowVerts.Count;
 	                		                
                     //spread a copy around the base shadow by blurSpread in x and y.
-                    ApplyShadowZeroAlloc(haunters, softColor, start, haunters.Count, effectDistance.x + (x*blurSpread), effectDistance.y + (y*blurSpread) );
+                    ApplyShadowZeroAlloc(shadowVerts, softColor, start, shadowVerts.Count, effectDistance.x + (x*blurSpread), effectDistance.y + (y*blurSpread) );
                 }
             }
         
@@ -111,22 +111,22 @@ public class SoftShadow : UnityEngine.UI.Shadow
         {
             // Drops the unshadowed copies of the visible glyphs and appends the whole original
             // stream, so each character draws once, on top of its shadows.
-            haunters.RemoveRange(haunters.Count - (text.cachedTextGenerator.characterCountVisible * 6), (text.cachedTextGenerator.characterCountVisible * 6) );
+            shadowVerts.RemoveRange(shadowVerts.Count - (text.cachedTextGenerator.characterCountVisible * 6), (text.cachedTextGenerator.characterCountVisible * 6) );
 
-            haunters.AddRange(verts);
+            shadowVerts.AddRange(verts);
         }
 
 
 
 		// Only the shadow vertices get a zero uv1; they come first in the list.
 		if (text.material.shader == Shader.Find("Text Effects/Fancy Text"))
-		    for (int i = 0; i < haunters.Count - endOfAudience; i++)
+		    for (int i = 0; i < shadowVerts.Count - orgSize; i++)
 		    {
-			    UIVertex ve = haunters[i];
+			    UIVertex ve = shadowVerts[i];
 
 			    ve.uv1 = new Vector2(0,0);
 
-			    haunters[i] = ve;
+			    shadowVerts[i] = ve;
 		    }
 
 
@@ -135,6 +135,6 @@ public class SoftShadow : UnityEngine.UI.Shadow
 
         vh.Clear();
 
-        vh.AddUIVertexTriangleStream(haunters);
+        vh.AddUIVertexTriangleStream(shadowVerts);
     }
 }

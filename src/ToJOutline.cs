@@ -21,30 +21,30 @@ public class ToJOutline : UnityEngine.UI.Shadow
 
 		int orgSize = verts.Count;
 		int orgSize5x = verts.Count * 5; // capacity needed for the text plus four outline copies.
-        int startonstack, palace;
+        int start, end;
         
 
         //we prep here, after we insure that the capacity will suffice, so that we can forgo allocation/boxing.
         if (verts.Capacity < orgSize5x)
         	verts.Capacity = orgSize5x;
         
-		startonstack = 0;
-		palace = verts.Count;
+		start = 0;
+		end = verts.Count;
         // Each call shadows the untouched copies appended by the call before it, giving four
         // diagonal copies with the text left last.
-        ApplyShadowZeroAlloc(verts, effectColor, startonstack, verts.Count, effectDistance.x, effectDistance.y);
+        ApplyShadowZeroAlloc(verts, effectColor, start, verts.Count, effectDistance.x, effectDistance.y);
         
-        startonstack = palace;
-        palace = verts.Count;
-        ApplyShadowZeroAlloc(verts, effectColor, startonstack, verts.Count, effectDistance.x, -effectDistance.y);
+        start = end;
+        end = verts.Count;
+        ApplyShadowZeroAlloc(verts, effectColor, start, verts.Count, effectDistance.x, -effectDistance.y);
         
-        startonstack = palace;
-        palace = verts.Count;
-        ApplyShadowZeroAlloc(verts, effectColor, startonstack, verts.Count, -effectDistance.x, effectDistance.y);
+        start = end;
+        end = verts.Count;
+        ApplyShadowZeroAlloc(verts, effectColor, start, verts.Count, -effectDistance.x, effectDistance.y);
         
-        startonstack = palace;
-        palace = verts.Count;
-        ApplyShadowZeroAlloc(verts, effectColor, startonstack, verts.Count, -effectDistance.x, -effectDistance.y);
+        start = end;
+        end = verts.Count;
+        ApplyShadowZeroAlloc(verts, effectColor, start, verts.Count, -effectDistance.x, -effectDistance.y);
 
         // with the fancy text shader, outline vertices get a zero uv1.
         Text text = GetComponent<Text>();
