@@ -337,7 +337,7 @@ public class BData : MonoBehaviour
 
     /// <summary>
     /// Every getter here indexes its dictionary directly, so an unknown key throws
-    /// KeyNotFoundException. CheckSong is the only lookup that tests for presence.
+    /// KeyNotFoundException. CheckSong and GetString are the only lookups that test for presence.
     /// </summary>
     public static MonsterData GetMonster(short sID)
     {
